@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class MyPckData : MonoBehaviour {
+
+    public int m_PCK_num;
+
+}

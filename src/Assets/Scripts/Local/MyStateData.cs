@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class MyStateData : MonoBehaviour {
+	
+	public MyScene.MyLayerState m_state;
+
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class MyTriggers : MonoBehaviour {
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+
+}

@@ -1,0 +1,1024 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+[RequireComponent(typeof(MyPlayerPhysics))]
+[RequireComponent(typeof(MyPlayerInput))]
+public class MyPlayerController : MonoBehaviour
+{
+    public float m_gravity = 60f;
+
+    public float m_speed = 10f;
+
+    public float m_acceleration = 30f;
+
+    public float m_jumpHeight = 18f;
+
+    public List<GameObject> m_triggers;
+
+    private bool m_goingLeft = false;
+
+    private bool m_ignore_STP = false;
+
+    private bool m_is_STP = false;
+
+    private float m_currentSpeed = 0f;
+
+    private float m_targetSpeed = 0f;
+
+    private MyPlayerInput m_playerInput = null;
+
+    private MyPlayerPhysics m_playerPhysics = null;
+
+    private int m_audioSampleNum = 0;
+
+    private bool m_will_DIE = false;
+
+    private bool m_has_KEY = false;
+
+    private bool m_is_POW = false;
+
+    private bool m_is_PSH = false;
+
+    private bool m_is_BYC = false;
+
+    private bool m_is_SKT = false;
+
+    private bool m_is_SRF = false;
+
+    private bool m_is_HEL = false;
+
+    private bool m_is_GUN = false;
+
+    private bool m_is_FIR = false;
+
+    private bool m_is_FIR_do = false;
+
+    private int m_FIR_hits = 0;
+
+    private bool m_is_FIR_done = false;
+
+    private bool m_is_HAM = false;
+
+    private bool m_is_HIT = false;
+
+    private bool m_is_FLY = false;
+
+    private bool m_is_END = false;
+
+    private bool m_game_paused = false;
+
+    private bool m_is_DRP = false;
+
+    private float m_DRP_eps = 3f;
+
+    private bool m_do_RES = false;
+
+    private bool m_do_VIT = false;
+
+    private bool m_do_SAR = false;
+
+    private bool m_do_ANI = false;
+
+    private bool m_do_SEM = false;
+
+    private bool m_do_BUT = false;
+
+    private bool m_do_TRS = false;
+
+    private int m_do_PCK = -1;
+
+    private float m_jumpHeightMult = 1f;
+
+    private GameObject m_triggerGo_STP = null;
+
+    private GameObject m_triggerGo = null;
+
+    private Vector2 m_amountToMove = Vector2.zero;
+
+    private Vector2 m_RES_pos = Vector2.zero;
+
+    private Vector2 m_triggerPos = Vector2.zero;
+
+    public float GetCurrentSpeed()
+    {
+        return this.m_currentSpeed;
+    }
+
+    public bool IsStopped()
+    {
+        return Mathf.Abs(this.m_currentSpeed) < 0.01f;
+    }
+
+    private bool IsSpecialStop()
+    {
+        return this.m_is_FLY || this.m_is_FIR;
+    }
+
+    public bool IsGoingLeft()
+    {
+        return this.m_goingLeft;
+    }
+
+    public int GetAudioSampleNum()
+    {
+        return this.m_audioSampleNum;
+    }
+
+    public bool Is_POW()
+    {
+        return this.m_is_POW;
+    }
+
+    public bool Is_PSH()
+    {
+        return this.m_is_PSH;
+    }
+
+    public bool Is_BYC()
+    {
+        return this.m_is_BYC;
+    }
+
+    public bool Is_SKT()
+    {
+        return this.m_is_SKT;
+    }
+
+    public bool Is_SRF()
+    {
+        return this.m_is_SRF;
+    }
+
+    public bool Is_HEL()
+    {
+        return this.m_is_HEL;
+    }
+
+    public bool Is_GUN()
+    {
+        return this.m_is_GUN;
+    }
+
+    public bool Is_FIR()
+    {
+        return this.m_is_FIR;
+    }
+
+    public bool Is_FIR_do()
+    {
+        return this.m_is_FIR_do;
+    }
+
+    public bool Is_FIR_done()
+    {
+        return this.m_is_FIR_done;
+    }
+
+    public void Finish_FIR_do(bool p_hit)
+    {
+        this.m_is_FIR_done = false;
+        if (p_hit)
+        {
+            this.m_FIR_hits++;
+        }
+    }
+
+    public bool Is_HAM()
+    {
+        return this.m_is_HAM;
+    }
+
+    public bool Is_HIT()
+    {
+        return this.m_is_HIT;
+    }
+
+    public bool Is_FLY()
+    {
+        return this.m_is_FLY;
+    }
+
+    private void OnPauseGame()
+    {
+        if (!this.m_game_paused)
+        {
+            this.m_game_paused = true;
+            return;
+        }
+    }
+
+    private void OnUnPauseGame()
+    {
+        this.m_game_paused = false;
+        return;
+    }
+
+    private void OnWillDie()
+    {
+        this.m_is_SRF = false;
+        this.m_is_HEL = false;
+        this.m_is_STP = false;
+        base.transform.parent = null;
+        this.m_will_DIE = true;
+        return;
+    }
+
+    public bool Is_DRP()
+    {
+        if (this.m_is_DRP)
+        {
+            this.m_is_DRP = false;
+            return true;
+        }
+        return false;
+    }
+
+    public Vector2 GetRestart()
+    {
+        return this.m_RES_pos;
+    }
+
+    public bool ShouldDo_RES()
+    {
+        if (this.m_do_RES)
+        {
+            this.m_do_RES = false;
+            return true;
+        }
+        return false;
+    }
+
+    public bool ShouldDo_VIT()
+    {
+        if (this.m_do_VIT)
+        {
+            this.m_do_VIT = false;
+            return true;
+        }
+        return false;
+    }
+
+    public bool ShouldDo_SAR()
+    {
+        if (this.m_do_SAR)
+        {
+            this.m_do_SAR = false;
+            return true;
+        }
+        return false;
+    }
+
+    public int ShouldDo_PCK()
+    {
+        int result;
+        if (this.m_do_PCK >= 0)
+        {
+            result = this.m_do_PCK;
+            this.m_do_PCK = -1;
+            return result;
+        }
+        return -1;
+    }
+
+    public bool ShouldDo_ANI()
+    {
+        if (this.m_do_ANI)
+        {
+            this.m_do_ANI = false;
+            return true;
+        }
+        return false;
+    }
+
+    public bool ShouldDo_SEM()
+    {
+        if (this.m_do_SEM)
+        {
+            this.m_do_SEM = false;
+            return true;
+        }
+        return false;
+    }
+
+    public bool ShouldDo_BUT()
+    {
+        if (this.m_do_BUT)
+        {
+            this.m_do_BUT = false;
+            return true;
+        }
+        return false;
+    }
+
+    public bool ShouldDo_TRS()
+    {
+        if (this.m_do_TRS)
+        {
+            this.m_do_TRS = false;
+            return true;
+        }
+        return false;
+    }
+
+    public GameObject GetTriggerGo()
+    {
+        return this.m_triggerGo;
+    }
+
+    public Vector2 GetTriggerPos()
+    {
+        if (this.m_triggerGo != null)
+        {
+            this.m_triggerPos.x = this.m_triggerGo.transform.position.x;
+            this.m_triggerPos.y = this.m_triggerGo.transform.position.y;
+        }
+        return this.m_triggerPos;
+    }
+
+    private void EndGame()
+    {
+        UnityEngine.Object[] array = UnityEngine.Object.FindObjectsOfType(typeof(GameObject));
+        for (int i = 0; i < array.Length; i++)
+        {
+            GameObject gameObject = (GameObject)array[i];
+            gameObject.BroadcastMessage("OnEndGame", SendMessageOptions.DontRequireReceiver);
+        }
+        return;
+    }
+
+    private void Start_STP()
+    {
+        if (!this.m_will_DIE && this.m_triggerGo_STP != null)
+        {
+            this.m_is_STP = true;
+            base.transform.parent = this.m_triggerGo_STP.transform;
+        }
+        return;
+    }
+
+    private void Stop_STP()
+    {
+        this.m_triggerGo_STP = null;
+        this.m_ignore_STP = false;
+        return;
+    }
+
+    public void Reset(bool start)
+    {
+        this.m_audioSampleNum = 0;
+        this.m_goingLeft = false;
+        this.m_currentSpeed = 0f;
+        this.m_targetSpeed = 0f;
+        this.m_will_DIE = false;
+        this.m_has_KEY = false;
+        this.m_is_POW = false;
+        this.m_is_PSH = false;
+        this.m_is_BYC = false;
+        this.m_is_SKT = false;
+        this.m_is_SRF = false;
+        this.m_is_HEL = false;
+        this.m_is_GUN = false;
+        this.m_is_FIR = false;
+        this.m_is_FIR_do = false;
+        this.m_is_FIR_done = false;
+        this.m_FIR_hits = 0;
+        this.m_is_HAM = false;
+        this.m_is_HIT = false;
+        this.m_is_FLY = false;
+        this.m_is_DRP = false;
+        this.m_is_END = false;
+        this.m_is_STP = false;
+        base.transform.parent = null;
+        this.m_ignore_STP = false;
+        if (start)
+        {
+            this.m_RES_pos.x = 0f;
+            this.m_RES_pos.y = 0f;
+        }
+        this.m_do_RES = false;
+        this.m_do_VIT = false;
+        this.m_do_SAR = false;
+        this.m_do_PCK = -1;
+        this.m_do_ANI = false;
+        this.m_do_SEM = false;
+        this.m_do_TRS = false;
+        this.m_triggerPos.x = 0f;
+        this.m_triggerPos.y = 0f;
+        this.ResetTriggers();
+        if (this.m_playerPhysics != null)
+        {
+            this.m_playerPhysics.Reset();
+        }
+        if (this.m_playerInput != null)
+        {
+            this.m_playerInput.Reset(false);
+        }
+        return;
+    }
+
+    private void ResetTriggers()
+    {
+        this.m_triggerGo = null;
+        if (this.m_triggers != null)
+        {
+            foreach (GameObject current in this.m_triggers)
+            {
+                if (!current.activeSelf)
+                {
+                    current.SetActive(true);
+                }
+            }
+        }
+        return;
+    }
+
+    public void SetSpeed(float curr, float targ)
+    {
+        this.m_currentSpeed = curr;
+        this.m_targetSpeed = targ;
+        return;
+    }
+
+    public bool IsAirMoving()
+    {
+        return this.m_playerPhysics != null && this.m_playerPhysics.IsAir() && !this.IsStopped() && !this.m_is_SRF && !this.m_is_HEL;
+    }
+
+    private void Do_POW()
+    {
+        this.m_triggerGo.SetActive(false);
+        this.m_is_POW = false;
+        return;
+    }
+
+    private void Do_PSH()
+    {
+        this.m_is_PSH = false;
+        if (!this.m_goingLeft)
+        {
+            this.m_goingLeft = true;
+            this.m_targetSpeed = -Mathf.Abs(this.m_targetSpeed);
+            this.m_currentSpeed = -Mathf.Abs(this.m_currentSpeed);
+        }
+        return;
+    }
+
+    private void Fire()
+    {
+        this.m_is_FIR_do = false;
+        this.m_is_FIR_done = true;
+        return;
+    }
+
+    private void Do_HIT()
+    {
+        this.m_triggerGo.SetActive(false);
+        this.m_is_HIT = false;
+        return;
+    }
+
+    private void SetTargetSpeed()
+    {
+        if (!this.m_goingLeft)
+        {
+            this.m_targetSpeed = this.m_speed;
+            return;
+        }
+        this.m_targetSpeed = -this.m_speed;
+    }
+
+    public GameObject GetClosestTrigger(Vector2 p_position, MyScene.MyLayerState p_state)
+    {
+        float num = 15f;
+        if (this.m_triggers != null)
+        {
+            GameObject result = null;
+            float num2 = 999999.9f;
+            foreach (GameObject current in this.m_triggers)
+            {
+                if (current.activeSelf)
+                {
+                    MyStateData component = current.GetComponent<MyStateData>();
+                    if (component.m_state == p_state)
+                    {
+                        Vector2 vector = (Vector2)current.transform.position - p_position;
+                        if (vector.magnitude < num2)
+                        {
+                            result = current;
+                            num2 = vector.magnitude;
+                        }
+                    }
+                }
+            }
+            if (result != null && num2 < num)
+            {
+                return result;
+            }
+        }
+        return null;
+    }
+
+    private void Do_TEL()
+    {
+        if (this.m_triggers != null)
+        {
+            foreach (GameObject current in this.m_triggers)
+            {
+                if (current.activeSelf && this.m_triggerGo != current)
+                {
+                    MyStateData component = current.GetComponent<MyStateData>();
+                    if (component.m_state == MyScene.MyLayerState.TEL)
+                    {
+                        this.m_playerPhysics.Teleport((Vector2)current.transform.position);
+                    }
+                }
+            }
+            return;
+        }
+    }
+
+    private void GoLeft()
+    {
+        if (!this.m_goingLeft)
+        {
+            this.m_goingLeft = true;
+            this.m_targetSpeed = -Mathf.Abs(this.m_targetSpeed);
+            this.m_currentSpeed = -Mathf.Abs(this.m_currentSpeed);
+        }
+        return;
+    }
+
+    private void GoRight()
+    {
+        if (this.m_goingLeft)
+        {
+            this.m_goingLeft = false;
+            this.m_targetSpeed = Mathf.Abs(this.m_targetSpeed);
+            this.m_currentSpeed = Mathf.Abs(this.m_currentSpeed);
+        }
+        return;
+    }
+
+    private void ProcessTriggers(float p_dt)
+    {
+        float num = 1.5f;
+        float num2 = 6f;
+        float num3 = 3f;
+        float num4 = 1.5f;
+        if (this.m_is_HEL)
+        {
+            num4 = 2f;
+        }
+        float num5 = 1.5f;
+        float num6 = 2f;
+        float num7 = 2f;
+        this.m_jumpHeightMult = 1f;
+        if (this.m_triggers != null)
+        {
+            this.m_triggerGo = null;
+            float num8 = 999999.9f;
+            MyScene.MyLayerState myLayerState = MyScene.MyLayerState.NA;
+            foreach (GameObject current in this.m_triggers)
+            {
+                if (current.activeSelf)
+                {
+                    MyStateData component = current.GetComponent<MyStateData>();
+                    if (component.m_state == MyScene.MyLayerState.LFT || component.m_state == MyScene.MyLayerState.RGH || component.m_state == MyScene.MyLayerState.STP || (component.m_state == MyScene.MyLayerState.RSP && !this.m_goingLeft) || (component.m_state == MyScene.MyLayerState.LSP && this.m_goingLeft) || component.m_state == MyScene.MyLayerState.BYC || component.m_state == MyScene.MyLayerState.SKT || component.m_state == MyScene.MyLayerState.SRF || component.m_state == MyScene.MyLayerState.HEL || component.m_state == MyScene.MyLayerState.GUN || component.m_state == MyScene.MyLayerState.HAM || component.m_state == MyScene.MyLayerState.DRP || component.m_state == MyScene.MyLayerState.POW || component.m_state == MyScene.MyLayerState.KEY || component.m_state == MyScene.MyLayerState.PCK || component.m_state == MyScene.MyLayerState.JMP || component.m_state == MyScene.MyLayerState.VIT || component.m_state == MyScene.MyLayerState.ANI || component.m_state == MyScene.MyLayerState.PSH || component.m_state == MyScene.MyLayerState.FIR || component.m_state == MyScene.MyLayerState.FLY || component.m_state == MyScene.MyLayerState.RES || component.m_state == MyScene.MyLayerState.END || component.m_state == MyScene.MyLayerState.SEM || component.m_state == MyScene.MyLayerState.BUT || component.m_state == MyScene.MyLayerState.TRS || component.m_state == MyScene.MyLayerState.SAR || component.m_state == MyScene.MyLayerState.TEL || component.m_state == MyScene.MyLayerState.HIT)
+                    {
+                        Vector2 vector = current.transform.position - base.transform.position;
+                        if (vector.x * this.m_targetSpeed > 0f || this.IsSpecialStop())
+                        {
+                            if (vector.magnitude < num8)
+                            {
+                                this.m_triggerGo = current;
+                                num8 = vector.magnitude;
+                                myLayerState = component.m_state;
+                            }
+                        }
+                    }
+                }
+            }
+            if (this.m_triggerGo != null && num8 < num2 * num)
+            {
+                if (myLayerState == MyScene.MyLayerState.RES)
+                {
+                    if (num8 < num)
+                    {
+                        this.m_RES_pos.x = this.m_triggerGo.transform.position.x;
+                        this.m_RES_pos.y = this.m_triggerGo.transform.position.y;
+                        this.m_do_RES = true;
+                        return;
+                    }
+                }
+                else if (myLayerState == MyScene.MyLayerState.LFT)
+                {
+                    if (num8 < num)
+                    {
+                        this.GoLeft();
+                        return;
+                    }
+                }
+                else if (myLayerState == MyScene.MyLayerState.RGH)
+                {
+                    if (num8 < num)
+                    {
+                        this.GoRight();
+                        return;
+                    }
+                }
+                else if (myLayerState == MyScene.MyLayerState.STP || (myLayerState == MyScene.MyLayerState.RSP && !this.m_goingLeft) || (myLayerState == MyScene.MyLayerState.LSP && this.m_goingLeft))
+                {
+                    if (!this.m_ignore_STP)
+                    {
+                        if ((myLayerState == MyScene.MyLayerState.RSP && base.transform.position.x < this.m_triggerGo.transform.position.x) || (myLayerState == MyScene.MyLayerState.LSP && base.transform.position.x > this.m_triggerGo.transform.position.x))
+                        {
+                            if (base.transform.position.y > -229.2125f)
+                            {
+                                if (base.transform.position.y < -219.2125f)
+                                {
+                                    if ((base.transform.position.x > 1557.15f && base.transform.position.x < 1568.15f) || (base.transform.position.x > 1586.475f && base.transform.position.x < 1597.475f))
+                                    {
+                                        this.m_currentSpeed = this.m_targetSpeed;
+                                    }
+                                }
+                            }
+                        }
+                    }
+                    if (num8 < num)
+                    {
+                        if (Mathf.Abs(base.transform.position.x - this.m_triggerGo.transform.position.x) > 0.5f)
+                        {
+                            if (Mathf.Abs(base.transform.position.y - this.m_triggerGo.transform.position.y) < 0.8f && !this.m_ignore_STP)
+                            {
+                                this.m_ignore_STP = true;
+                                this.m_triggerGo_STP = this.m_triggerGo;
+                                base.Invoke("Start_STP", 0.3f);
+                            }
+                        }
+                        this.m_currentSpeed = 0f;
+                        this.m_targetSpeed = 0f;
+                        return;
+                    }
+                }
+                else if (myLayerState == MyScene.MyLayerState.END)
+                {
+                    if (num8 < num)
+                    {
+                        this.m_is_END = true;
+                        this.m_targetSpeed = 0f;
+                        this.m_currentSpeed = 0f;
+                        base.Invoke("EndGame", 1f);
+                        return;
+                    }
+                }
+                else if (myLayerState == MyScene.MyLayerState.BYC)
+                {
+                    if (num8 < num)
+                    {
+                        this.m_is_BYC = true;
+                        return;
+                    }
+                }
+                else if (myLayerState == MyScene.MyLayerState.SKT)
+                {
+                    if (num8 < num)
+                    {
+                        this.m_is_SKT = true;
+                        return;
+                    }
+                }
+                else if (myLayerState == MyScene.MyLayerState.SRF)
+                {
+                    if (num8 < num)
+                    {
+                        this.m_is_SRF = true;
+                        return;
+                    }
+                }
+                else if (myLayerState == MyScene.MyLayerState.HEL)
+                {
+                    if (num8 < num)
+                    {
+                        this.m_is_HEL = true;
+                        return;
+                    }
+                }
+                else if (myLayerState == MyScene.MyLayerState.GUN)
+                {
+                    if (num8 < num)
+                    {
+                        this.m_is_GUN = true;
+                        return;
+                    }
+                }
+                else if (myLayerState == MyScene.MyLayerState.HAM)
+                {
+                    if (num8 < num)
+                    {
+                        this.m_is_HAM = true;
+                        return;
+                    }
+                }
+                else if (myLayerState == MyScene.MyLayerState.FIR)
+                {
+                    if (this.m_is_GUN && num8 < num)
+                    {
+                        this.m_is_FIR = true;
+                        this.m_targetSpeed = 0f;
+                        this.m_currentSpeed = 0f;
+                        this.m_triggerGo.SetActive(false);
+                        return;
+                    }
+                }
+                else if (myLayerState == MyScene.MyLayerState.FLY)
+                {
+                    if (num8 < num)
+                    {
+                        this.m_is_FLY = true;
+                        this.m_currentSpeed = (this.m_triggerGo.transform.position.x - base.transform.position.x - 0.98f) / p_dt;
+                        return;
+                    }
+                }
+                else if (myLayerState == MyScene.MyLayerState.DRP)
+                {
+                    if (num8 < this.m_DRP_eps)
+                    {
+                        this.m_has_KEY = false;
+                        this.m_is_DRP = true;
+                        this.m_is_BYC = false;
+                        this.m_is_SKT = false;
+                        this.m_is_SRF = false;
+                        this.m_is_HEL = false;
+                        this.m_is_GUN = false;
+                        this.m_is_HAM = false;
+                        this.m_is_FLY = false;
+                        return;
+                    }
+                }
+                else if (myLayerState == MyScene.MyLayerState.POW)
+                {
+                    if (num8 < num)
+                    {
+                        if (!this.m_is_POW)
+                        {
+                            this.m_audioSampleNum = 0;
+                            if (this.m_triggerGo.transform.position.x > 629 && this.m_triggerGo.transform.position.x < 630)
+                            {
+                                this.m_audioSampleNum = 1;
+                            }
+                            if (this.m_triggerGo.transform.position.x > 705 && this.m_triggerGo.transform.position.x < 706)
+                            {
+                                this.m_audioSampleNum = 1;
+                            }
+                            this.m_is_POW = true;
+                            base.Invoke("Do_POW", 0.8f);
+                        }
+                        this.m_targetSpeed = 0f;
+                        this.m_currentSpeed = 0f;
+                        return;
+                    }
+                }
+                else if (myLayerState == MyScene.MyLayerState.HIT)
+                {
+                    if (num8 < num)
+                    {
+                        if (!this.m_is_HIT)
+                        {
+                            this.m_is_HIT = true;
+                            base.Invoke("Do_HIT", 0.6f);
+                        }
+                        this.m_targetSpeed = 0f;
+                        this.m_currentSpeed = 0f;
+                        return;
+                    }
+                }
+                else if (myLayerState == MyScene.MyLayerState.KEY)
+                {
+                    if (num8 < num)
+                    {
+                        this.m_has_KEY = true;
+                        this.m_triggerGo.SetActive(false);
+                        return;
+                    }
+                }
+                else if (myLayerState == MyScene.MyLayerState.TEL)
+                {
+                    if (num8 < num)
+                    {
+                        this.Do_TEL();
+                        this.m_triggerGo.SetActive(false);
+                        return;
+                    }
+                }
+                else if (myLayerState == MyScene.MyLayerState.PCK)
+                {
+                    if (num8 < num)
+                    {
+                        MyPckData component2 = this.m_triggerGo.GetComponent<MyPckData>();
+                        this.m_do_PCK = component2.m_PCK_num;
+                        this.m_triggerGo.SetActive(false);
+                        return;
+                    }
+                }
+                else if (myLayerState == MyScene.MyLayerState.JMP)
+                {
+                    if (num8 < num3 * num)
+                    {
+                        this.m_jumpHeightMult = 1.5f;
+                        return;
+                    }
+                }
+                else if (myLayerState == MyScene.MyLayerState.VIT)
+                {
+                    if (num8 < num4 * num)
+                    {
+                        this.m_triggerGo.SetActive(false);
+                        this.m_do_VIT = true;
+                        return;
+                    }
+                }
+                else if (myLayerState == MyScene.MyLayerState.SAR)
+                {
+                    if (num8 < num5 * num)
+                    {
+                        this.m_triggerGo.SetActive(false);
+                        this.m_do_SAR = true;
+                        return;
+                    }
+                }
+                else if (myLayerState == MyScene.MyLayerState.ANI)
+                {
+                    if (num8 < num6 * num)
+                    {
+                        this.m_triggerGo.SetActive(false);
+                        this.m_do_ANI = true;
+                        return;
+                    }
+                }
+                else if (myLayerState == MyScene.MyLayerState.PSH)
+                {
+                    if (num8 < num)
+                    {
+                        if (!this.m_has_KEY)
+                        {
+                            if (!this.m_is_PSH)
+                            {
+                                this.m_is_PSH = true;
+                                base.Invoke("Do_PSH", 0.5f);
+                                return;
+                            }
+                        }
+                        else if (this.m_has_KEY)
+                        {
+                            this.m_has_KEY = false;
+                            this.m_triggerGo.SetActive(false);
+                            return;
+                        }
+                    }
+                }
+                else if (myLayerState == MyScene.MyLayerState.SEM)
+                {
+                    if (num8 < num)
+                    {
+                        this.m_do_SEM = true;
+                        this.m_triggerGo.SetActive(false);
+                        return;
+                    }
+                }
+                else if (myLayerState == MyScene.MyLayerState.BUT)
+                {
+                    if (num8 < num)
+                    {
+                        this.m_do_BUT = true;
+                        this.m_triggerGo.SetActive(false);
+                        return;
+                    }
+                }
+                else if (myLayerState == MyScene.MyLayerState.TRS)
+                {
+                    if (num8 < num7 * num)
+                    {
+                        this.m_do_TRS = true;
+                        this.m_triggerGo.SetActive(false);
+                        return;
+                    }
+                }
+            }
+        }
+    }
+
+    private void Start()
+    {
+        this.m_playerInput = base.GetComponent<MyPlayerInput>();
+        this.m_playerPhysics = base.GetComponent<MyPlayerPhysics>();
+    }
+
+    private void Update()
+    {
+        if (!this.m_game_paused)
+        {
+            float deltaTime = Time.deltaTime;
+            if (this.m_playerPhysics.IsStopped() || this.IsSpecialStop())
+            {
+                this.m_targetSpeed = 0f;
+                this.m_currentSpeed = 0f;
+            }
+            if (this.m_FIR_hits >= 3)
+            {
+                this.m_is_FIR = false;
+                this.SetTargetSpeed();
+            }
+            if (!this.m_is_END)
+            {
+                if (!this.m_playerPhysics.IsAir() || this.IsSpecialStop() || this.m_is_SRF || this.m_is_HEL)
+                {
+                    if (this.m_amountToMove.y < 0f)
+                    {
+                        this.m_amountToMove.y = 0f;
+                    }
+                    if (this.m_is_HEL)
+                    {
+                        if (this.m_playerInput.Touching())
+                        {
+                            this.m_amountToMove.y = 20f + this.m_gravity * deltaTime;
+                        }
+                    }
+                    else if (this.m_playerInput.Touched() && !this.m_is_FIR_do && !this.m_is_POW && !this.m_is_HIT)
+                    {
+                        if (this.m_is_STP)
+                        {
+                            this.m_is_STP = false;
+                            base.transform.parent = null;
+                            base.Invoke("Stop_STP", 1f);
+                        }
+                        if (!this.m_is_FIR)
+                        {
+                            if (!this.m_is_FLY)
+                            {
+                                if (!this.m_is_SRF)
+                                {
+                                    if (!this.m_playerPhysics.IsStopped() && this.IsStopped())
+                                    {
+                                        this.m_amountToMove.y = this.m_jumpHeight;
+                                    }
+                                    else if (!this.m_is_BYC)
+                                    {
+                                        this.m_amountToMove.y = this.m_jumpHeight * this.m_jumpHeightMult;
+                                    }
+                                }
+                                else if (this.m_playerInput.GetSide() > 0)
+                                {
+                                    this.GoRight();
+                                }
+                                else
+                                {
+                                    this.GoLeft();
+                                }
+                            }
+                            else
+                            {
+                                this.m_is_FLY = false;
+                                this.m_amountToMove.y = this.m_jumpHeight;
+                                this.SetTargetSpeed();
+                                this.m_currentSpeed = this.m_targetSpeed;
+                            }
+                        }
+                        else
+                        {
+                            this.m_is_FIR_do = true;
+                            base.Invoke("Fire", 0.6f);
+                        }
+                    }
+                }
+                this.m_amountToMove.y = this.m_amountToMove.y + this.m_playerPhysics.GetAamountToMoveUp();
+                if (this.m_is_FLY)
+                {
+                    this.m_targetSpeed = 0f;
+                    this.m_amountToMove.y = 4.125f + this.m_gravity * deltaTime;
+                }
+                else if (this.m_is_SRF)
+                {
+                    this.m_amountToMove.y = -4f + this.m_gravity * deltaTime;
+                }
+                else if (this.m_is_HEL)
+                {
+                    this.m_amountToMove.y = this.m_amountToMove.y - 6f * this.m_gravity * deltaTime;
+                }
+                if (Mathf.Abs(this.m_targetSpeed) < 0.1f && !this.IsSpecialStop())
+                {
+                    this.SetTargetSpeed();
+                }
+                this.m_currentSpeed = MyUtils.IncrementTowards(this.m_currentSpeed, this.m_targetSpeed, this.m_acceleration);
+            }
+            this.ProcessTriggers(deltaTime);
+            this.m_amountToMove.x = this.m_currentSpeed;
+            this.m_amountToMove.y = this.m_amountToMove.y - this.m_gravity * deltaTime;
+            if (this.m_playerPhysics.IsRotated())
+            {
+                this.m_amountToMove.y = this.m_amountToMove.y - 2f * this.m_gravity * deltaTime;
+            }
+            this.m_playerPhysics.Move(this.m_amountToMove * deltaTime);
+        }
+    }
+}

@@ -1,0 +1,138 @@
+using System;
+using UnityEngine;
+
+public class MyPlayerInput : MonoBehaviour
+{
+    private bool m_touched = false;
+
+    private int m_side = 0;
+
+    private bool m_game_paused = false;
+
+    private bool m_ignore = true;
+
+    private float m_pause_x = 0.15f;
+
+    private float m_pause_y = 0.2f;
+
+    public int GetSide()
+    {
+        return this.m_side;
+    }
+
+    private void OnPauseGame()
+    {
+        this.Reset(true);
+        this.m_game_paused = true;
+        return;
+    }
+
+    private void OnUnPauseGame()
+    {
+        this.Reset(false);
+        this.m_game_paused = false;
+        return;
+    }
+
+    private void PausePlayer()
+    {
+        if (!this.m_game_paused)
+        {
+            this.m_game_paused = true;
+            UnityEngine.Object[] array = UnityEngine.Object.FindObjectsOfType(typeof(GameObject));
+            for (int i = 0; i < array.Length; i++)
+            {
+                GameObject gameObject = (GameObject)array[i];
+                gameObject.BroadcastMessage("OnPauseGame", SendMessageOptions.DontRequireReceiver);
+                gameObject.BroadcastMessage("OnPausePlayer", SendMessageOptions.DontRequireReceiver);
+            }
+            return;
+        }
+    }
+
+    public void Reset(bool p_ignore)
+    {
+        Input.ResetInputAxes();
+        this.m_ignore = p_ignore;
+        this.m_touched = false;
+        this.m_game_paused = false;
+        this.m_side = 0;
+        return;
+    }
+
+    private void Start()
+    {
+        this.Reset(true);
+        return;
+    }
+
+    public bool Touched()
+    {
+        if (!this.m_touched && !this.m_ignore)
+        {
+            if (Input.touchCount > 0)
+            {
+                if (this.m_pause_x * (float)Screen.width > (float)Screen.width - Input.touches[0].position.x && this.m_pause_y * (float)Screen.height > (float)Screen.height - Input.touches[0].position.y)
+                {
+                    this.PausePlayer();
+                    this.m_side = 0;
+                }
+                else
+                {
+                    this.m_side = (int)(2f * Input.touches[0].position.x / (float)Screen.width);
+                    this.m_touched = true;
+                    return this.m_touched;
+                }
+            }
+            if (Input.GetMouseButtonDown(0))
+            {
+                if (this.m_pause_x * (float)Screen.width > (float)Screen.width - Input.mousePosition.x && this.m_pause_y * (float)Screen.height > (float)Screen.height - Input.mousePosition.y)
+                {
+                    this.PausePlayer();
+                    this.m_side = 0;
+                }
+                else
+                {
+                    this.m_side = 1 - this.m_side;
+                    this.m_touched = true;
+                    return this.m_touched;
+                }
+            }
+        }
+        this.m_touched = false;
+        return this.m_touched;
+    }
+
+    public bool Touching()
+    {
+        if (!this.m_ignore)
+        {
+            if (Input.touchCount > 0)
+            {
+                if (this.m_pause_x * (float)Screen.width > (float)Screen.width - Input.touches[0].position.x && this.m_pause_y * (float)Screen.height > (float)Screen.height - Input.touches[0].position.y)
+                {
+                    this.PausePlayer();
+                }
+                else
+                {
+                    this.m_touched = true;
+                    return this.m_touched;
+                }
+            }
+            if (Input.GetMouseButton(0))
+            {
+                if (this.m_pause_x * (float)Screen.width > (float)Screen.width - Input.mousePosition.x && this.m_pause_y * (float)Screen.height > (float)Screen.height - Input.mousePosition.y)
+                {
+                    this.PausePlayer();
+                }
+                else
+                {
+                    this.m_touched = true;
+                    return this.m_touched;
+                }
+            }
+        }
+        this.m_touched = false;
+        return this.m_touched;
+    }
+}
