@@ -528,7 +528,7 @@ public class MyGameManager : MonoBehaviour
 				animT.m_right = true;
 			}
 
-			if (st_i.m_state == MyScene.MyLayerState.NONE)
+			if (st_i.m_state == MyScene.MyLayerState.NA)
 			{
 				m_i.enabled = false;
 			} else 
