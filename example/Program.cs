@@ -1,0 +1,35 @@
+using System;
+using System.Globalization;
+
+// The start: builds the demo level and plays it from commands typed on standard input, a line each:
+// "click X Y" presses the mouse for one frame at screen pixel X,Y from the bottom left; "wait S" runs S seconds of frames.
+// After each it prints what a player would see. It ends at the end of its input, or when an EXT button quits.
+public static class Program
+{
+    public static void Main()
+    {
+        MyDemoLevel level = new MyDemoLevel();
+        level.Wait(0);
+        Console.WriteLine(level.Screen());
+        string line;
+        while (!UnityEngine.Engine.QuitCalled && (line = Console.ReadLine()) != null)
+        {
+            string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 3 && words[0] == "click")
+            {
+                level.Click(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture));
+            }
+            else if (words.Length == 2 && words[0] == "wait")
+            {
+                level.Wait(float.Parse(words[1], CultureInfo.InvariantCulture));
+            }
+            else
+            {
+                Console.WriteLine("commands: click X Y, wait S");
+                continue;
+            }
+            Console.WriteLine(level.Screen());
+        }
+        if (UnityEngine.Engine.QuitCalled) { Console.WriteLine("quit"); }
+    }
+}
