@@ -74,11 +74,11 @@ public class MyDemoLevel
             MyScene.MyLayerState.VIT, MyScene.MyLayerState.SAR, MyScene.MyLayerState.SEM, MyScene.MyLayerState.BUT,
             MyScene.MyLayerState.TRS, MyScene.MyLayerState.SPL, MyScene.MyLayerState.SLJ })
         {
-            GameObject fx = Quad("FX " + s, null, 0, 0);
+            GameObject fx = Node("FX " + s, null, 0, 0);
             fx.AddComponent<MyStateData>().m_state = s;
             fx.AddComponent<AudioSource>();
             Animate(fx, 5, 0).m_oneShot = true;
-            fx.GetComponent<MeshRenderer>().enabled = false;
+            fx.GetComponentInChildren<MeshRenderer>().enabled = false;
             m_manager.m_fxs.Add(fx);
         }
 
@@ -104,7 +104,7 @@ public class MyDemoLevel
             state.GetComponent<MyStateData>().m_state = s;
             state.transform.parent = m_player.transform;
             state.transform.localPosition = Vector3.zero;
-            Animate(Quad("Sprite " + s, state.transform, 0, 0), 4, 0);
+            Animate(state, 4, 0);
             m_manager.m_states.Add(state);
         }
     }
@@ -130,7 +130,7 @@ public class MyDemoLevel
             {
                 at = new Vector2(2.5f * (s - MyScene.MyLayerState.WIN_STR_V2), 1);
             }
-            GameObject fe = Quad("FE " + s, m_camera.transform, at.x, at.y);
+            GameObject fe = Node("FE " + s, m_camera.transform, at.x, at.y);
             fe.AddComponent<MyStateData>().m_state = s;
             m_fe.m_fes.Add(fe);
             if (s == MyScene.MyLayerState.WIN_V1)
@@ -138,6 +138,10 @@ public class MyDemoLevel
                 fe.AddComponent<AudioSource>();
                 Animate(fe, 5, 0).m_oneShot = true;
                 m_fe.m_fans = new List<GameObject> { fe };
+            }
+            else
+            {
+                Quad("FE art", fe.transform, 0, 0);
             }
         }
     }
@@ -148,7 +152,7 @@ public class MyDemoLevel
         GameObject[] digits = new GameObject[6];
         for (int i = 0; i < digits.Length; i++)
         {
-            digits[i] = Quad("HUD " + i, m_camera.transform, -7 + i, 4);
+            digits[i] = Node("HUD " + i, m_camera.transform, -7 + i, 4);
             Animate(digits[i], 10, 0).m_frame_paused = true;
         }
         m_hud.m_vit_hun = digits[0];
@@ -165,23 +169,30 @@ public class MyDemoLevel
         m_hud.m_pck_v5 = Quad("HUD PCK_V5", m_camera.transform, 7, 4);
     }
 
+    public static GameObject Node(string p_name, Transform p_parent, float p_x, float p_y)
+    {
+        GameObject node = new GameObject(p_name);
+        node.transform.parent = p_parent;
+        node.transform.localPosition = new Vector3(p_x, p_y, 0);
+        return node;
+    }
+
     // a blank quad: 4 vertices and 4 uv, no texture
     public static GameObject Quad(string p_name, Transform p_parent, float p_x, float p_y)
     {
-        GameObject quad = new GameObject(p_name, typeof(MeshFilter), typeof(MeshRenderer));
+        GameObject quad = Node(p_name, p_parent, p_x, p_y);
         Mesh mesh = new Mesh();
         mesh.vertices = new Vector3[] { new Vector3(-0.5f, -0.5f, 0), new Vector3(-0.5f, 0.5f, 0), new Vector3(0.5f, 0.5f, 0), new Vector3(0.5f, -0.5f, 0) };
         mesh.uv = new Vector2[4];
-        quad.GetComponent<MeshFilter>().mesh = mesh;
-        quad.transform.parent = p_parent;
-        quad.transform.localPosition = new Vector3(p_x, p_y, 0);
+        quad.AddComponent<MeshFilter>().mesh = mesh;
+        quad.AddComponent<MeshRenderer>();
         return quad;
     }
 
-    // frames side by side along u, in place and unscaled
-    public static MyAnimatedTexture Animate(GameObject p_quad, int p_frames, int p_fps_ix)
+    // a quad under the object showing frames side by side along u, in place and unscaled
+    public static MyAnimatedTexture Animate(GameObject p_object, int p_frames, int p_fps_ix)
     {
-        MyAnimatedTexture at = p_quad.AddComponent<MyAnimatedTexture>();
+        MyAnimatedTexture at = Quad("Sprite", p_object.transform, 0, 0).AddComponent<MyAnimatedTexture>();
         at.m_fps_ix = p_fps_ix;
         at.m_uvAnim = new Rect[p_frames];
         at.m_offAnim = new Vector2[p_frames];
