@@ -355,7 +355,7 @@ public class MyFe : MonoBehaviour
         if (feState.m_state == MyScene.MyLayerState.HLP_V1 && m_level != 0) { exception = true; }
         if (feState.m_state == MyScene.MyLayerState.HLP_V2 && m_level != 1) { exception = true; }
         if (feState.m_state == MyScene.MyLayerState.HLP_V3 && m_level != 2) { exception = true; }
-        if (feState.m_state == MyScene.MyLayerState.HLP_V1 && m_level != 3) { exception = true; }
+        if (feState.m_state == MyScene.MyLayerState.HLP_V4 && m_level != 3) { exception = true; }
         
         if (feState.m_state == MyScene.MyLayerState.PLY_BAS_V1 && m_level != 0) { exception = true; }
         if (feState.m_state == MyScene.MyLayerState.PLY_TXT_V1 && m_level != 0) { exception = true; }
