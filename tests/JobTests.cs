@@ -39,9 +39,9 @@ public class JobTests
     }
 
     // frames until the condition holds, for at most the time given; whether it held
-    public static bool Until(MyDemoLevel p_level, Func<bool> p_condition, float p_seconds)
+    public static bool Until(Func<bool> p_condition, float p_seconds)
     {
-        for (float t = 0; t < p_seconds && !p_condition(); t += MyDemoLevel.m_frameTime) { p_level.Wait(0); }
+        for (float t = 0; t < p_seconds && !p_condition(); t += MyDemoLevel.m_frameTime) { Engine.RunFrame(MyDemoLevel.m_frameTime); }
         return p_condition();
     }
 
@@ -49,7 +49,7 @@ public class JobTests
     public static HashSet<S> FxShown(MyDemoLevel p_level, float p_seconds)
     {
         HashSet<S> shown = new HashSet<S>();
-        Until(p_level, () =>
+        Until(() =>
         {
             foreach (GameObject fx in p_level.m_manager.m_fxs)
             {
@@ -63,7 +63,7 @@ public class JobTests
     static float Peak(MyDemoLevel p_level, float p_seconds)
     {
         float peak = At(p_level).y;
-        Until(p_level, () => { peak = Mathf.Max(peak, At(p_level).y); return false; }, p_seconds);
+        Until(() => { peak = Mathf.Max(peak, At(p_level).y); return false; }, p_seconds);
         return peak;
     }
 
@@ -155,12 +155,12 @@ public class JobTests
     public void Job05_TurningPushStopTeleportAndFlyTriggers()
     {
         MyDemoLevel level = PlayWith((S.LFT, 6), (S.RGH, -4));
-        Assert.True(Until(level, () => At(level).x < 3, 2));
-        Assert.True(Until(level, () => At(level).x > 0, 2));
+        Assert.True(Until(() => At(level).x < 3, 2));
+        Assert.True(Until(() => At(level).x > 0, 2));
 
         level = PlayWith((S.PSH, 6));
-        Assert.True(Until(level, () => level.PlayerSprite() == "PSH", 1));
-        Assert.True(Until(level, () => At(level).x < 2, 3));
+        Assert.True(Until(() => level.PlayerSprite() == "PSH", 1));
+        Assert.True(Until(() => At(level).x < 2, 3));
         level = PlayWith((S.KEY, 3), (S.PSH, 6));
         level.Wait(1.5f);
         Assert.True(At(level).x > 10);
@@ -224,14 +224,14 @@ public class JobTests
     {
         MyDemoLevel level = Play();
         GameObject vitFx = level.m_manager.m_fxs[0];
-        Assert.True(Until(level, () => MyDemoLevel.Shown(vitFx), 1));
+        Assert.True(Until(() => MyDemoLevel.Shown(vitFx), 1));
         Assert.True(vitFx.GetComponent<AudioSource>().isPlaying);
         Assert.Equal(4, vitFx.transform.position.x);
         Assert.InRange(level.Vitamins(), 0, 4);
         level.Wait(0.5f);
         Assert.Equal(5, level.Vitamins());
         Assert.Equal(6, level.Lives());
-        Assert.True(Until(level, () => level.Packs() == 1, 2));
+        Assert.True(Until(() => level.Packs() == 1, 2));
         Assert.True(MyDemoLevel.Shown(level.m_hud.m_pck_v1));
 
         level = new MyDemoLevel();
@@ -258,7 +258,7 @@ public class JobTests
     public void Job08_FallCostsALifeAndRestartsAtRes_ObstacleKillsOnLevel1_LastLifeLoses()
     {
         MyDemoLevel level = Play();
-        Assert.True(Until(level, () => level.Lives() == 5, 4));
+        Assert.True(Until(() => level.Lives() == 5, 4));
         Assert.InRange(At(level).x, 7.9f, 8.1f);
         Assert.Equal(5, level.Vitamins());
         Assert.Equal(0, level.Packs());
@@ -267,7 +267,7 @@ public class JobTests
         level = new MyDemoLevel();
         level.AddGround(14, 15, 2).AddComponent<MyStateData>();
         Go(level, 1);
-        Assert.True(Until(level, () => level.Lives() == 5, 3));
+        Assert.True(Until(() => level.Lives() == 5, 3));
         Assert.InRange(At(level).x, 7.9f, 8.1f);
 
         level = new MyDemoLevel();
@@ -278,13 +278,13 @@ public class JobTests
         level.ClickButton(S.OPT_BCK);
         level.ClickButton(S.PLY_GO);
         Assert.Equal(2, level.Lives());
-        Assert.True(Until(level, () => On(level, S.LOS), 8));
+        Assert.True(Until(() => On(level, S.LOS), 8));
         Assert.True(On(level, S.LOS_AGN) && On(level, S.LOS_BCK) && On(level, S.LOS_EXT));
         level.ClickButton(S.LOS_AGN);
         Assert.Empty(level.ShownFe());
         Assert.Equal(0, At(level).x, 1);
         Assert.Equal(2, level.Lives());
-        Assert.True(Until(level, () => On(level, S.LOS), 8));
+        Assert.True(Until(() => On(level, S.LOS), 8));
         level.ClickButton(S.LOS_BCK);
         Assert.True(On(level, S.PLY) && On(level, S.PLY_GO));
     }
@@ -302,7 +302,7 @@ public class JobTests
         for (int i = 0; i < 5; i++) { level.m_hud.Do_PCK(0); }
         level.Wait(16);
         level.Click(400, 240);
-        Assert.True(Until(level, () => On(level, S.WIN), 3));
+        Assert.True(Until(() => On(level, S.WIN), 3));
         Assert.True(On(level, S.WIN_LVL_V2) && On(level, S.WIN_BCK));
         Assert.False(On(level, S.WIN_STR_V1) || On(level, S.WIN_LVL_V3));
         GameObject fan = level.m_fe.m_fans[0];
@@ -320,7 +320,7 @@ public class JobTests
         level = new MyDemoLevel();
         level.m_manager.m_start_level[0] = new Vector3(55, 1, 0);
         Go(level);
-        Assert.True(Until(level, () => On(level, S.WIN), 3));
+        Assert.True(Until(() => On(level, S.WIN), 3));
         level.Wait(2);
         Assert.True(On(level, S.WIN_STR_V1) && !On(level, S.WIN_STR_V2));
         level.ClickButton(S.WIN_LVL_V2);
@@ -400,7 +400,7 @@ public class JobTests
         level.ClickButton(S.OPT_DIF_V3);
         level.ClickButton(S.OPT_BCK);
         level.ClickButton(S.PLY_GO);
-        Assert.True(Until(level, () => On(level, S.LOS), 8));
+        Assert.True(Until(() => On(level, S.LOS), 8));
         level.ClickButton(S.LOS_EXT);
         Assert.True(Engine.QuitCalled);
     }
@@ -433,15 +433,15 @@ public class JobTests
         Go(level);
         GameObject run = level.m_manager.m_states[1];
         GameObject vitFx = level.m_manager.m_fxs[0];
-        Assert.True(Until(level, () => MyDemoLevel.Shown(vitFx), 1));
+        Assert.True(Until(() => MyDemoLevel.Shown(vitFx), 1));
         int frame = MyDemoLevel.ShownFrame(run);
         int steps = 0;
-        Until(level, () => { steps += MyDemoLevel.ShownFrame(run) != frame ? 1 : 0; frame = MyDemoLevel.ShownFrame(run); return false; }, 0.5f);
+        Until(() => { steps += MyDemoLevel.ShownFrame(run) != frame ? 1 : 0; frame = MyDemoLevel.ShownFrame(run); return false; }, 0.5f);
         Assert.InRange(steps, 9, 11);
         Assert.False(MyDemoLevel.Shown(vitFx));
         Assert.Equal(5, MyDemoLevel.ShownFrame(level.m_hud.m_vit_one));
 
-        Assert.True(Until(level, () => level.m_controller.IsGoingLeft(), 2));
+        Assert.True(Until(() => level.m_controller.IsGoingLeft(), 2));
         level.Wait(0.1f);
         Vector2[] uv = run.GetComponentInChildren<MeshFilter>().mesh.uv;
         Assert.True(uv[0].x > uv[3].x);
@@ -477,7 +477,7 @@ public class JobTests
         Assert.Equal(camera.x * 0.5f, parallax.transform.position.x, 0);
         Assert.Equal(7, lesnik.transform.position.x, 0);
         lesnik.m_dtx = 100;
-        Assert.True(Until(level, () => lesnik.transform.position.x < 6, 1));
+        Assert.True(Until(() => lesnik.transform.position.x < 6, 1));
 
         level = new MyDemoLevel();
         level.m_manager.m_start_parallax = new List<Vector3> { new Vector3(0, 5, 0) };
