@@ -12,12 +12,29 @@ public class JobTests
 {
     public static MyDemoLevel Play(int p_level = 0) { return Go(new MyDemoLevel(), p_level); }
 
-    public static MyDemoLevel Go(MyDemoLevel p_level, int p_level_ix = 0)
+    // on the PLY screen of the level selected
+    public static MyDemoLevel Ply(MyDemoLevel p_level, int p_level_ix = 0)
     {
         p_level.Wait(0);
         p_level.ClickButton(S.LVL_ON_V1 + p_level_ix);
-        p_level.ClickButton(S.PLY_GO);
         return p_level;
+    }
+
+    public static MyDemoLevel Go(MyDemoLevel p_level, int p_level_ix = 0)
+    {
+        Ply(p_level, p_level_ix).ClickButton(S.PLY_GO);
+        return p_level;
+    }
+
+    // played on the hardest difficulty: two lives
+    static MyDemoLevel PlayHard()
+    {
+        MyDemoLevel level = Ply(new MyDemoLevel());
+        level.ClickButton(S.PLY_OPT);
+        level.ClickButton(S.OPT_DIF_V3);
+        level.ClickButton(S.OPT_BCK);
+        level.ClickButton(S.PLY_GO);
+        return level;
     }
 
     // the demo level played with only these triggers, at the player's height
@@ -270,13 +287,7 @@ public class JobTests
         Assert.True(Until(() => level.Lives() == 5, 3));
         Assert.InRange(At(level).x, 7.9f, 8.1f);
 
-        level = new MyDemoLevel();
-        level.Wait(0);
-        level.ClickButton(S.LVL_ON_V1);
-        level.ClickButton(S.PLY_OPT);
-        level.ClickButton(S.OPT_DIF_V3);
-        level.ClickButton(S.OPT_BCK);
-        level.ClickButton(S.PLY_GO);
+        level = PlayHard();
         Assert.Equal(2, level.Lives());
         Assert.True(Until(() => On(level, S.LOS), 8));
         Assert.True(On(level, S.LOS_AGN) && On(level, S.LOS_BCK) && On(level, S.LOS_EXT));
@@ -332,9 +343,7 @@ public class JobTests
     [Fact]
     public void Job10_OptionsTurnSoundsAndMusicOff_DifficultySetsLivesAtTheNextRestart()
     {
-        MyDemoLevel level = new MyDemoLevel();
-        level.Wait(0);
-        level.ClickButton(S.LVL_ON_V1);
+        MyDemoLevel level = Ply(new MyDemoLevel());
         level.ClickButton(S.PLY_OPT);
         Assert.True(On(level, S.OPT_SND_V1) && On(level, S.OPT_SND_V2) && On(level, S.OPT_DIF_V1));
         Assert.False(On(level, S.OPT_DIF_V2) || On(level, S.OPT_DIF_V3));
@@ -361,9 +370,7 @@ public class JobTests
     [Fact]
     public void Job11_HelpShowsTheHelpOfTheLevelPlayed()
     {
-        MyDemoLevel level = new MyDemoLevel();
-        level.Wait(0);
-        level.ClickButton(S.LVL_ON_V1);
+        MyDemoLevel level = Ply(new MyDemoLevel());
         level.ClickButton(S.PLY_HLP);
         Assert.True(On(level, S.HLP) && On(level, S.HLP_V1) && On(level, S.HLP_BCK));
         Assert.False(On(level, S.HLP_V2) || On(level, S.HLP_V3) || On(level, S.HLP_V4));
@@ -385,21 +392,12 @@ public class JobTests
         level.ClickButton(S.LVL_EXT);
         Assert.True(Engine.QuitCalled);
 
-        level = new MyDemoLevel();
-        level.Wait(0);
-        level.ClickButton(S.LVL_ON_V1);
+        level = Ply(new MyDemoLevel());
         Assert.False(Engine.QuitCalled);
         level.ClickButton(S.PLY_EXT);
         Assert.True(Engine.QuitCalled);
 
-        level = new MyDemoLevel();
-        level.m_hud.SetDifficulty(2);
-        level.Wait(0);
-        level.ClickButton(S.LVL_ON_V1);
-        level.ClickButton(S.PLY_OPT);
-        level.ClickButton(S.OPT_DIF_V3);
-        level.ClickButton(S.OPT_BCK);
-        level.ClickButton(S.PLY_GO);
+        level = PlayHard();
         Assert.True(Until(() => On(level, S.LOS), 8));
         level.ClickButton(S.LOS_EXT);
         Assert.True(Engine.QuitCalled);
