@@ -74,7 +74,9 @@ namespace UnityEngine
                 }
                 m_toLoad.Clear();
             }
-            foreach (MonoBehaviour b in Scripts())
+            // scripts added during the frame start at the next one
+            List<MonoBehaviour> scripts = Scripts();
+            foreach (MonoBehaviour b in scripts)
             {
                 if (Runs(b) && !b.m_started)
                 {
@@ -82,7 +84,7 @@ namespace UnityEngine
                     Call(b, "Start", false, null);
                 }
             }
-            Each("Update");
+            Each(scripts, "Update");
             foreach (Pending p in m_invokes.ToArray())
             {
                 if (p.m_time <= Time.m_time)
@@ -99,8 +101,8 @@ namespace UnityEngine
                     if (p.m_script.gameObject.activeInHierarchy) { Step(p); }
                 }
             }
-            Each("LateUpdate");
-            Each("OnGUI");
+            Each(scripts, "LateUpdate");
+            Each(scripts, "OnGUI");
         }
 
         static List<MonoBehaviour> Scripts()
@@ -118,9 +120,9 @@ namespace UnityEngine
 
         static bool Runs(MonoBehaviour p_script) { return p_script.m_awoken && p_script.enabled && p_script.gameObject.activeInHierarchy; }
 
-        static void Each(string p_method)
+        static void Each(List<MonoBehaviour> p_scripts, string p_method)
         {
-            foreach (MonoBehaviour b in Scripts())
+            foreach (MonoBehaviour b in p_scripts)
             {
                 if (Runs(b) && b.m_started) { Call(b, p_method, false, null); }
             }
