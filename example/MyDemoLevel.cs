@@ -117,7 +117,7 @@ public class MyDemoLevel
         for (MyScene.MyLayerState s = MyScene.MyLayerState.WIN; s <= MyScene.MyLayerState.LVL_OFF_V4; s++)
         {
             string screen = s.ToString().Split('_')[0];
-            System.Reflection.FieldInfo rect = typeof(MyFe).GetField("m_" + s);
+            System.Reflection.FieldInfo rect = ButtonRect(s);
             Vector2 at = Vector2.zero;
             if (rect != null)
             {
@@ -168,6 +168,9 @@ public class MyDemoLevel
         m_hud.m_pck_v4 = Quad("HUD PCK_V4", m_camera.transform, 6, 4);
         m_hud.m_pck_v5 = Quad("HUD PCK_V5", m_camera.transform, 7, 4);
     }
+
+    // a button is a state that MyFe holds a rect for
+    static System.Reflection.FieldInfo ButtonRect(MyScene.MyLayerState p_state) { return typeof(MyFe).GetField("m_" + p_state); }
 
     public static GameObject Node(string p_name, Transform p_parent, float p_x, float p_y)
     {
@@ -309,7 +312,7 @@ public class MyDemoLevel
             MyScene.MyLayerState s = fe.GetComponent<MyStateData>().m_state;
             if (!Shown(fe)) { continue; }
             Vector3 p = ScreenPoint(s);
-            shown.Add(typeof(MyFe).GetField("m_" + s) == null ? s.ToString() : s + "@" + (int)p.x + "," + (int)p.y);
+            shown.Add(ButtonRect(s) == null ? s.ToString() : s + "@" + (int)p.x + "," + (int)p.y);
         }
         return shown;
     }
