@@ -145,6 +145,12 @@ public class JobTests
         Assert.InRange(x, 17.5f, 18.5f);
         level.Wait(0.5f);
         Assert.Equal(x, At(level).x);
+
+        // a finger held down is one tap: one jump
+        level = PlayWith();
+        Engine.SetTouches(new Vector2(400, 240));
+        Assert.True(Peak(level, 0.8f) > 2);
+        Assert.Equal(1.3f, Peak(level, 1), 2);
     }
 
     [Fact]

@@ -1,9 +1,12 @@
 // Stand-in of the Unity engine, not Unity's code: the mouse, touches, the screen and immediate-mode GUI buttons.
 namespace UnityEngine
 {
+    public enum TouchPhase { Began, Stationary }
+
     public struct Touch
     {
         public Vector2 position;
+        public TouchPhase phase;
     }
 
     public static class Screen
@@ -22,6 +25,7 @@ namespace UnityEngine
         static bool m_pressed;
         internal static bool m_down;
         static Touch[] m_touches = new Touch[0];
+        static int m_lastTouchCount;
 
         public static Vector3 mousePosition { get; private set; }
         public static int touchCount { get { return m_touches.Length; } }
@@ -45,6 +49,9 @@ namespace UnityEngine
             m_down = m_nextPressed && !m_lastPressed;
             m_lastPressed = m_nextPressed;
             m_touches = m_nextTouches;
+            // a finger already down last frame is held, a new one began
+            for (int i = 0; i < m_touches.Length; i++) { m_touches[i].phase = i < m_lastTouchCount ? TouchPhase.Stationary : TouchPhase.Began; }
+            m_lastTouchCount = m_touches.Length;
         }
 
         internal static void Clear()
@@ -53,6 +60,7 @@ namespace UnityEngine
             m_nextPressed = false;
             m_nextTouches = new Touch[0];
             m_lastPressed = false;
+            m_lastTouchCount = 0;
             NextFrame();
         }
     }

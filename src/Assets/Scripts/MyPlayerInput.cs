@@ -70,7 +70,7 @@ public class MyPlayerInput : MonoBehaviour
     {
         if (!this.m_touched && !this.m_ignore)
         {
-            if (Input.touchCount > 0)
+            if (Input.touchCount > 0 && Input.touches[0].phase == TouchPhase.Began)
             {
                 if (this.m_pause_x * (float)Screen.width > (float)Screen.width - Input.touches[0].position.x && this.m_pause_y * (float)Screen.height > (float)Screen.height - Input.touches[0].position.y)
                 {
