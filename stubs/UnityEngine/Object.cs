@@ -119,14 +119,25 @@ namespace UnityEngine
 
         public void BroadcastMessage(string p_method, object p_value, SendMessageOptions p_options) { Broadcast(p_method, true, p_value); }
 
-        // every script of it and of its active children, disabled scripts too
-        void Broadcast(string p_method, bool p_hasValue, object p_value)
+        // every script of it, disabled scripts too, while it is active
+        public void SendMessage(string p_method, SendMessageOptions p_options)
         {
-            if (!activeInHierarchy) { return; }
+            if (activeInHierarchy) { Send(p_method, false, null); }
+        }
+
+        void Send(string p_method, bool p_hasValue, object p_value)
+        {
             foreach (Component c in m_components.ToArray())
             {
                 if (c is MonoBehaviour) { Engine.Call((MonoBehaviour)c, p_method, p_hasValue, p_value); }
             }
+        }
+
+        // every script of it and of its active children, disabled scripts too
+        void Broadcast(string p_method, bool p_hasValue, object p_value)
+        {
+            if (!activeInHierarchy) { return; }
+            Send(p_method, p_hasValue, p_value);
             foreach (Transform child in transform.m_children.ToArray()) { child.gameObject.Broadcast(p_method, p_hasValue, p_value); }
         }
     }

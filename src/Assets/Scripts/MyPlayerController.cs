@@ -342,7 +342,7 @@ public class MyPlayerController : MonoBehaviour
         for (int i = 0; i < array.Length; i++)
         {
             GameObject gameObject = (GameObject)array[i];
-            gameObject.BroadcastMessage("OnEndGame", SendMessageOptions.DontRequireReceiver);
+            gameObject.SendMessage("OnEndGame", SendMessageOptions.DontRequireReceiver);
         }
         return;
     }

@@ -62,7 +62,7 @@ public class MyPlayerPhysics : MonoBehaviour {
     private void WillDie() {
         object[] objs = FindObjectsOfType(typeof(GameObject));
         foreach (GameObject go in objs) {
-            go.BroadcastMessage("OnWillDie", SendMessageOptions.DontRequireReceiver);
+            go.SendMessage("OnWillDie", SendMessageOptions.DontRequireReceiver);
         }
     }
 

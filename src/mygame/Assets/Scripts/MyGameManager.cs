@@ -144,7 +144,7 @@ public class MyGameManager : MonoBehaviour
 	{
 		Object[] goArray = FindObjectsOfType(typeof(GameObject));
 		foreach (GameObject goE in goArray)
-			goE.BroadcastMessage("OnPauseGame", SendMessageOptions.DontRequireReceiver);
+			goE.SendMessage("OnPauseGame", SendMessageOptions.DontRequireReceiver);
 	}
 
 	void UnPauseGame()
