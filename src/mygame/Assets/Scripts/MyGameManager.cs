@@ -48,6 +48,7 @@ public class MyGameManager : MonoBehaviour
 	private float m_TRS_eps = 7f;
 	
 	private GameObject m_ha_go;
+	private Queue<GameObject> m_ha_gos = new Queue<GameObject>();
 
 	void OnSetLevel(int p_level)
 	{
@@ -434,6 +435,7 @@ public class MyGameManager : MonoBehaviour
 
 	public void StartHiddenAnim()
 	{
+		m_ha_go = m_ha_gos.Dequeue();
 		MyPushAnim pushAn = m_ha_go.GetComponent<MyPushAnim>();
 		pushAn.enabled = true;
 		MeshRenderer meshRend = m_ha_go.GetComponentInChildren<MeshRenderer>();
@@ -497,7 +499,7 @@ public class MyGameManager : MonoBehaviour
 									distV2 = (Vector2)(anim.transform.position - triggerE.transform.position);
 									if(distV2.magnitude < maxDistance)
 									{
-										m_ha_go = anim;
+										m_ha_gos.Enqueue(anim);
 										Invoke("StartHiddenAnim", 0.6f);
 									}
 								}
