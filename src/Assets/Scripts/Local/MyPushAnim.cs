@@ -148,7 +148,9 @@ public class MyPushAnim : MonoBehaviour {
 				endit = true;
 			} else {
 				m_position.y = m_y0 + m_dty * m_sign;
-				m_gameManager.MyPushAnimEnded (this.gameObject);
+				if (enabled) {
+					m_gameManager.MyPushAnimEnded (this.gameObject);
+				}
 				enabled = false;
 			}
 		}
