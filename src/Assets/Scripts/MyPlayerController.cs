@@ -402,6 +402,7 @@ public class MyPlayerController : MonoBehaviour
         this.m_do_PCK = -1;
         this.m_do_ANI = false;
         this.m_do_SEM = false;
+        this.m_do_BUT = false;
         this.m_do_TRS = false;
         this.m_triggerPos.x = 0f;
         this.m_triggerPos.y = 0f;
