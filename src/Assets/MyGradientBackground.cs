@@ -8,10 +8,10 @@ public class MyGradientBackground : MonoBehaviour {
     float[] m_color_change_x = { 255f, 705f, 970f, 1496f };
     float[] m_color_transition_x = { 20f, 1f, 20f, 2f };
 
-	public Color m_colorTop1 = new Color(222.0f / 256.0f, 156.0f / 255.0f, 44.0f / 255.0f);
-    public Color m_colorTop2 = new Color(57.0f / 256.0f, 148.0f / 255.0f, 204.0f / 255.0f);
-	public Color m_colorBottom1 = new Color(222.0f / 256.0f, 222.0f / 255.0f, 222.0f / 255.0f);
-    public Color m_colorBottom2 = new Color(222.0f / 256.0f, 222.0f / 255.0f, 222.0f / 255.0f);
+	public Color m_colorTop1 = new Color(222.0f / 255.0f, 156.0f / 255.0f, 44.0f / 255.0f);
+    public Color m_colorTop2 = new Color(57.0f / 255.0f, 148.0f / 255.0f, 204.0f / 255.0f);
+	public Color m_colorBottom1 = new Color(222.0f / 255.0f, 222.0f / 255.0f, 222.0f / 255.0f);
+    public Color m_colorBottom2 = new Color(222.0f / 255.0f, 222.0f / 255.0f, 222.0f / 255.0f);
 	
 	// Layer that will be used to render the gradient.
 	// user should be careful not to use the same layer for anything else in the scene
