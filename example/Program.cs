@@ -15,13 +15,14 @@ public static class Program
         while (!UnityEngine.Engine.QuitCalled && (line = Console.ReadLine()) != null)
         {
             string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            if (words.Length == 3 && words[0] == "click")
+            float x, y;
+            if (words.Length == 3 && words[0] == "click" && Number(words[1], out x) && Number(words[2], out y))
             {
-                level.Click(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture));
+                level.Click(x, y);
             }
-            else if (words.Length == 2 && words[0] == "wait")
+            else if (words.Length == 2 && words[0] == "wait" && Number(words[1], out x))
             {
-                level.Wait(float.Parse(words[1], CultureInfo.InvariantCulture));
+                level.Wait(x);
             }
             else
             {
@@ -31,5 +32,10 @@ public static class Program
             Console.WriteLine(level.Screen());
         }
         if (UnityEngine.Engine.QuitCalled) { Console.WriteLine("quit"); }
+    }
+
+    static bool Number(string p_word, out float p_value)
+    {
+        return float.TryParse(p_word, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out p_value);
     }
 }
