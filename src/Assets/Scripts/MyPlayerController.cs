@@ -204,14 +204,12 @@ public class MyPlayerController : MonoBehaviour
         if (!this.m_game_paused)
         {
             this.m_game_paused = true;
-            return;
         }
     }
 
     private void OnUnPauseGame()
     {
         this.m_game_paused = false;
-        return;
     }
 
     private void OnWillDie()
@@ -221,7 +219,6 @@ public class MyPlayerController : MonoBehaviour
         this.m_is_STP = false;
         base.transform.parent = null;
         this.m_will_DIE = true;
-        return;
     }
 
     public bool Is_DRP()
@@ -271,12 +268,11 @@ public class MyPlayerController : MonoBehaviour
 
     public int ShouldDo_PCK()
     {
-        int result;
         if (this.m_do_PCK >= 0)
         {
-            result = this.m_do_PCK;
+            int pckNum = this.m_do_PCK;
             this.m_do_PCK = -1;
-            return result;
+            return pckNum;
         }
         return -1;
     }
@@ -338,13 +334,12 @@ public class MyPlayerController : MonoBehaviour
 
     private void EndGame()
     {
-        UnityEngine.Object[] array = UnityEngine.Object.FindObjectsOfType(typeof(GameObject));
-        for (int i = 0; i < array.Length; i++)
+        UnityEngine.Object[] all = UnityEngine.Object.FindObjectsOfType(typeof(GameObject));
+        for (int i = 0; i < all.Length; i++)
         {
-            GameObject gameObject = (GameObject)array[i];
-            gameObject.SendMessage("OnEndGame", SendMessageOptions.DontRequireReceiver);
+            GameObject go = (GameObject)all[i];
+            go.SendMessage("OnEndGame", SendMessageOptions.DontRequireReceiver);
         }
-        return;
     }
 
     private void Start_STP()
@@ -354,14 +349,12 @@ public class MyPlayerController : MonoBehaviour
             this.m_is_STP = true;
             base.transform.parent = this.m_triggerGo_STP.transform;
         }
-        return;
     }
 
     private void Stop_STP()
     {
         this.m_triggerGo_STP = null;
         this.m_ignore_STP = false;
-        return;
     }
 
     public void Reset(bool start)
@@ -415,7 +408,6 @@ public class MyPlayerController : MonoBehaviour
         {
             this.m_playerInput.Reset(false);
         }
-        return;
     }
 
     private void ResetTriggers()
@@ -423,22 +415,20 @@ public class MyPlayerController : MonoBehaviour
         this.m_triggerGo = null;
         if (this.m_triggers != null)
         {
-            foreach (GameObject current in this.m_triggers)
+            foreach (GameObject trigger in this.m_triggers)
             {
-                if (!current.activeSelf)
+                if (!trigger.activeSelf)
                 {
-                    current.SetActive(true);
+                    trigger.SetActive(true);
                 }
             }
         }
-        return;
     }
 
     public void SetSpeed(float curr, float targ)
     {
         this.m_currentSpeed = curr;
         this.m_targetSpeed = targ;
-        return;
     }
 
     public bool IsAirMoving()
@@ -450,7 +440,6 @@ public class MyPlayerController : MonoBehaviour
     {
         this.m_triggerGo.SetActive(false);
         this.m_is_POW = false;
-        return;
     }
 
     private void Do_PSH()
@@ -462,21 +451,18 @@ public class MyPlayerController : MonoBehaviour
             this.m_targetSpeed = -Mathf.Abs(this.m_targetSpeed);
             this.m_currentSpeed = -Mathf.Abs(this.m_currentSpeed);
         }
-        return;
     }
 
     private void Fire()
     {
         this.m_is_FIR_do = false;
         this.m_is_FIR_done = true;
-        return;
     }
 
     private void Do_HIT()
     {
         this.m_triggerGo.SetActive(false);
         this.m_is_HIT = false;
-        return;
     }
 
     private void SetTargetSpeed()
@@ -491,30 +477,30 @@ public class MyPlayerController : MonoBehaviour
 
     public GameObject GetClosestTrigger(Vector2 p_position, MyScene.MyLayerState p_state)
     {
-        float num = 15f;
+        float maxDistance = 15f;
         if (this.m_triggers != null)
         {
-            GameObject result = null;
-            float num2 = 999999.9f;
-            foreach (GameObject current in this.m_triggers)
+            GameObject closest = null;
+            float closestDistance = 999999.9f;
+            foreach (GameObject trigger in this.m_triggers)
             {
-                if (current.activeSelf)
+                if (trigger.activeSelf)
                 {
-                    MyStateData component = current.GetComponent<MyStateData>();
-                    if (component.m_state == p_state)
+                    MyStateData stateData = trigger.GetComponent<MyStateData>();
+                    if (stateData.m_state == p_state)
                     {
-                        Vector2 vector = (Vector2)current.transform.position - p_position;
-                        if (vector.magnitude < num2)
+                        Vector2 toTrigger = (Vector2)trigger.transform.position - p_position;
+                        if (toTrigger.magnitude < closestDistance)
                         {
-                            result = current;
-                            num2 = vector.magnitude;
+                            closest = trigger;
+                            closestDistance = toTrigger.magnitude;
                         }
                     }
                 }
             }
-            if (result != null && num2 < num)
+            if (closest != null && closestDistance < maxDistance)
             {
-                return result;
+                return closest;
             }
         }
         return null;
@@ -524,18 +510,17 @@ public class MyPlayerController : MonoBehaviour
     {
         if (this.m_triggers != null)
         {
-            foreach (GameObject current in this.m_triggers)
+            foreach (GameObject trigger in this.m_triggers)
             {
-                if (current.activeSelf && this.m_triggerGo != current)
+                if (trigger.activeSelf && this.m_triggerGo != trigger)
                 {
-                    MyStateData component = current.GetComponent<MyStateData>();
-                    if (component.m_state == MyScene.MyLayerState.TEL)
+                    MyStateData stateData = trigger.GetComponent<MyStateData>();
+                    if (stateData.m_state == MyScene.MyLayerState.TEL)
                     {
-                        this.m_playerPhysics.Teleport((Vector2)current.transform.position);
+                        this.m_playerPhysics.Teleport(trigger.transform.position);
                     }
                 }
             }
-            return;
         }
     }
 
@@ -547,7 +532,6 @@ public class MyPlayerController : MonoBehaviour
             this.m_targetSpeed = -Mathf.Abs(this.m_targetSpeed);
             this.m_currentSpeed = -Mathf.Abs(this.m_currentSpeed);
         }
-        return;
     }
 
     private void GoRight()
@@ -558,53 +542,52 @@ public class MyPlayerController : MonoBehaviour
             this.m_targetSpeed = Mathf.Abs(this.m_targetSpeed);
             this.m_currentSpeed = Mathf.Abs(this.m_currentSpeed);
         }
-        return;
     }
 
     private void ProcessTriggers(float p_dt)
     {
-        float num = 1.5f;
-        float num2 = 6f;
-        float num3 = 3f;
-        float num4 = 1.5f;
+        float reach = 1.5f;
+        float nearFactor = 6f;
+        float jmpFactor = 3f;
+        float vitFactor = 1.5f;
         if (this.m_is_HEL)
         {
-            num4 = 2f;
+            vitFactor = 2f;
         }
-        float num5 = 1.5f;
-        float num6 = 2f;
-        float num7 = 2f;
+        float sarFactor = 1.5f;
+        float aniFactor = 2f;
+        float trsFactor = 2f;
         this.m_jumpHeightMult = 1f;
         if (this.m_triggers != null)
         {
             this.m_triggerGo = null;
-            float num8 = 999999.9f;
-            MyScene.MyLayerState myLayerState = MyScene.MyLayerState.NA;
-            foreach (GameObject current in this.m_triggers)
+            float closestDistance = 999999.9f;
+            MyScene.MyLayerState closestState = MyScene.MyLayerState.NA;
+            foreach (GameObject trigger in this.m_triggers)
             {
-                if (current.activeSelf)
+                if (trigger.activeSelf)
                 {
-                    MyStateData component = current.GetComponent<MyStateData>();
-                    if (component.m_state == MyScene.MyLayerState.LFT || component.m_state == MyScene.MyLayerState.RGH || component.m_state == MyScene.MyLayerState.STP || (component.m_state == MyScene.MyLayerState.RSP && !this.m_goingLeft) || (component.m_state == MyScene.MyLayerState.LSP && this.m_goingLeft) || component.m_state == MyScene.MyLayerState.BYC || component.m_state == MyScene.MyLayerState.SKT || component.m_state == MyScene.MyLayerState.SRF || component.m_state == MyScene.MyLayerState.HEL || component.m_state == MyScene.MyLayerState.GUN || component.m_state == MyScene.MyLayerState.HAM || component.m_state == MyScene.MyLayerState.DRP || component.m_state == MyScene.MyLayerState.POW || component.m_state == MyScene.MyLayerState.KEY || component.m_state == MyScene.MyLayerState.PCK || component.m_state == MyScene.MyLayerState.JMP || component.m_state == MyScene.MyLayerState.VIT || component.m_state == MyScene.MyLayerState.ANI || component.m_state == MyScene.MyLayerState.PSH || component.m_state == MyScene.MyLayerState.FIR || component.m_state == MyScene.MyLayerState.FLY || component.m_state == MyScene.MyLayerState.RES || component.m_state == MyScene.MyLayerState.END || component.m_state == MyScene.MyLayerState.SEM || component.m_state == MyScene.MyLayerState.BUT || component.m_state == MyScene.MyLayerState.TRS || component.m_state == MyScene.MyLayerState.SAR || component.m_state == MyScene.MyLayerState.TEL || component.m_state == MyScene.MyLayerState.HIT)
+                    MyStateData stateData = trigger.GetComponent<MyStateData>();
+                    if (stateData.m_state == MyScene.MyLayerState.LFT || stateData.m_state == MyScene.MyLayerState.RGH || stateData.m_state == MyScene.MyLayerState.STP || (stateData.m_state == MyScene.MyLayerState.RSP && !this.m_goingLeft) || (stateData.m_state == MyScene.MyLayerState.LSP && this.m_goingLeft) || stateData.m_state == MyScene.MyLayerState.BYC || stateData.m_state == MyScene.MyLayerState.SKT || stateData.m_state == MyScene.MyLayerState.SRF || stateData.m_state == MyScene.MyLayerState.HEL || stateData.m_state == MyScene.MyLayerState.GUN || stateData.m_state == MyScene.MyLayerState.HAM || stateData.m_state == MyScene.MyLayerState.DRP || stateData.m_state == MyScene.MyLayerState.POW || stateData.m_state == MyScene.MyLayerState.KEY || stateData.m_state == MyScene.MyLayerState.PCK || stateData.m_state == MyScene.MyLayerState.JMP || stateData.m_state == MyScene.MyLayerState.VIT || stateData.m_state == MyScene.MyLayerState.ANI || stateData.m_state == MyScene.MyLayerState.PSH || stateData.m_state == MyScene.MyLayerState.FIR || stateData.m_state == MyScene.MyLayerState.FLY || stateData.m_state == MyScene.MyLayerState.RES || stateData.m_state == MyScene.MyLayerState.END || stateData.m_state == MyScene.MyLayerState.SEM || stateData.m_state == MyScene.MyLayerState.BUT || stateData.m_state == MyScene.MyLayerState.TRS || stateData.m_state == MyScene.MyLayerState.SAR || stateData.m_state == MyScene.MyLayerState.TEL || stateData.m_state == MyScene.MyLayerState.HIT)
                     {
-                        Vector2 vector = current.transform.position - base.transform.position;
-                        if (vector.x * this.m_targetSpeed > 0f || this.IsSpecialStop())
+                        Vector2 toTrigger = trigger.transform.position - base.transform.position;
+                        if (toTrigger.x * this.m_targetSpeed > 0f || this.IsSpecialStop())
                         {
-                            if (vector.magnitude < num8)
+                            if (toTrigger.magnitude < closestDistance)
                             {
-                                this.m_triggerGo = current;
-                                num8 = vector.magnitude;
-                                myLayerState = component.m_state;
+                                this.m_triggerGo = trigger;
+                                closestDistance = toTrigger.magnitude;
+                                closestState = stateData.m_state;
                             }
                         }
                     }
                 }
             }
-            if (this.m_triggerGo != null && num8 < num2 * num)
+            if (this.m_triggerGo != null && closestDistance < nearFactor * reach)
             {
-                if (myLayerState == MyScene.MyLayerState.RES)
+                if (closestState == MyScene.MyLayerState.RES)
                 {
-                    if (num8 < num)
+                    if (closestDistance < reach)
                     {
                         this.m_RES_pos.x = this.m_triggerGo.transform.position.x;
                         this.m_RES_pos.y = this.m_triggerGo.transform.position.y;
@@ -612,27 +595,27 @@ public class MyPlayerController : MonoBehaviour
                         return;
                     }
                 }
-                else if (myLayerState == MyScene.MyLayerState.LFT)
+                else if (closestState == MyScene.MyLayerState.LFT)
                 {
-                    if (num8 < num)
+                    if (closestDistance < reach)
                     {
                         this.GoLeft();
                         return;
                     }
                 }
-                else if (myLayerState == MyScene.MyLayerState.RGH)
+                else if (closestState == MyScene.MyLayerState.RGH)
                 {
-                    if (num8 < num)
+                    if (closestDistance < reach)
                     {
                         this.GoRight();
                         return;
                     }
                 }
-                else if (myLayerState == MyScene.MyLayerState.STP || (myLayerState == MyScene.MyLayerState.RSP && !this.m_goingLeft) || (myLayerState == MyScene.MyLayerState.LSP && this.m_goingLeft))
+                else if (closestState == MyScene.MyLayerState.STP || (closestState == MyScene.MyLayerState.RSP && !this.m_goingLeft) || (closestState == MyScene.MyLayerState.LSP && this.m_goingLeft))
                 {
                     if (!this.m_ignore_STP)
                     {
-                        if ((myLayerState == MyScene.MyLayerState.RSP && base.transform.position.x < this.m_triggerGo.transform.position.x) || (myLayerState == MyScene.MyLayerState.LSP && base.transform.position.x > this.m_triggerGo.transform.position.x))
+                        if ((closestState == MyScene.MyLayerState.RSP && base.transform.position.x < this.m_triggerGo.transform.position.x) || (closestState == MyScene.MyLayerState.LSP && base.transform.position.x > this.m_triggerGo.transform.position.x))
                         {
                             if (base.transform.position.y > -229.2125f)
                             {
@@ -646,7 +629,7 @@ public class MyPlayerController : MonoBehaviour
                             }
                         }
                     }
-                    if (num8 < num)
+                    if (closestDistance < reach)
                     {
                         if (Mathf.Abs(base.transform.position.x - this.m_triggerGo.transform.position.x) > 0.5f)
                         {
@@ -662,9 +645,9 @@ public class MyPlayerController : MonoBehaviour
                         return;
                     }
                 }
-                else if (myLayerState == MyScene.MyLayerState.END)
+                else if (closestState == MyScene.MyLayerState.END)
                 {
-                    if (num8 < num)
+                    if (closestDistance < reach)
                     {
                         this.m_is_END = true;
                         this.m_targetSpeed = 0f;
@@ -673,57 +656,57 @@ public class MyPlayerController : MonoBehaviour
                         return;
                     }
                 }
-                else if (myLayerState == MyScene.MyLayerState.BYC)
+                else if (closestState == MyScene.MyLayerState.BYC)
                 {
-                    if (num8 < num)
+                    if (closestDistance < reach)
                     {
                         this.m_is_BYC = true;
                         return;
                     }
                 }
-                else if (myLayerState == MyScene.MyLayerState.SKT)
+                else if (closestState == MyScene.MyLayerState.SKT)
                 {
-                    if (num8 < num)
+                    if (closestDistance < reach)
                     {
                         this.m_is_SKT = true;
                         return;
                     }
                 }
-                else if (myLayerState == MyScene.MyLayerState.SRF)
+                else if (closestState == MyScene.MyLayerState.SRF)
                 {
-                    if (num8 < num)
+                    if (closestDistance < reach)
                     {
                         this.m_is_SRF = true;
                         return;
                     }
                 }
-                else if (myLayerState == MyScene.MyLayerState.HEL)
+                else if (closestState == MyScene.MyLayerState.HEL)
                 {
-                    if (num8 < num)
+                    if (closestDistance < reach)
                     {
                         this.m_is_HEL = true;
                         return;
                     }
                 }
-                else if (myLayerState == MyScene.MyLayerState.GUN)
+                else if (closestState == MyScene.MyLayerState.GUN)
                 {
-                    if (num8 < num)
+                    if (closestDistance < reach)
                     {
                         this.m_is_GUN = true;
                         return;
                     }
                 }
-                else if (myLayerState == MyScene.MyLayerState.HAM)
+                else if (closestState == MyScene.MyLayerState.HAM)
                 {
-                    if (num8 < num)
+                    if (closestDistance < reach)
                     {
                         this.m_is_HAM = true;
                         return;
                     }
                 }
-                else if (myLayerState == MyScene.MyLayerState.FIR)
+                else if (closestState == MyScene.MyLayerState.FIR)
                 {
-                    if (this.m_is_GUN && num8 < num)
+                    if (this.m_is_GUN && closestDistance < reach)
                     {
                         this.m_is_FIR = true;
                         this.m_targetSpeed = 0f;
@@ -732,18 +715,18 @@ public class MyPlayerController : MonoBehaviour
                         return;
                     }
                 }
-                else if (myLayerState == MyScene.MyLayerState.FLY)
+                else if (closestState == MyScene.MyLayerState.FLY)
                 {
-                    if (num8 < num)
+                    if (closestDistance < reach)
                     {
                         this.m_is_FLY = true;
                         this.m_currentSpeed = (this.m_triggerGo.transform.position.x - base.transform.position.x - 0.98f) / p_dt;
                         return;
                     }
                 }
-                else if (myLayerState == MyScene.MyLayerState.DRP)
+                else if (closestState == MyScene.MyLayerState.DRP)
                 {
-                    if (num8 < this.m_DRP_eps)
+                    if (closestDistance < this.m_DRP_eps)
                     {
                         this.m_has_KEY = false;
                         this.m_is_DRP = true;
@@ -757,9 +740,9 @@ public class MyPlayerController : MonoBehaviour
                         return;
                     }
                 }
-                else if (myLayerState == MyScene.MyLayerState.POW)
+                else if (closestState == MyScene.MyLayerState.POW)
                 {
-                    if (num8 < num)
+                    if (closestDistance < reach)
                     {
                         if (!this.m_is_POW)
                         {
@@ -780,9 +763,9 @@ public class MyPlayerController : MonoBehaviour
                         return;
                     }
                 }
-                else if (myLayerState == MyScene.MyLayerState.HIT)
+                else if (closestState == MyScene.MyLayerState.HIT)
                 {
-                    if (num8 < num)
+                    if (closestDistance < reach)
                     {
                         if (!this.m_is_HIT)
                         {
@@ -794,72 +777,72 @@ public class MyPlayerController : MonoBehaviour
                         return;
                     }
                 }
-                else if (myLayerState == MyScene.MyLayerState.KEY)
+                else if (closestState == MyScene.MyLayerState.KEY)
                 {
-                    if (num8 < num)
+                    if (closestDistance < reach)
                     {
                         this.m_has_KEY = true;
                         this.m_triggerGo.SetActive(false);
                         return;
                     }
                 }
-                else if (myLayerState == MyScene.MyLayerState.TEL)
+                else if (closestState == MyScene.MyLayerState.TEL)
                 {
-                    if (num8 < num)
+                    if (closestDistance < reach)
                     {
                         this.Do_TEL();
                         this.m_triggerGo.SetActive(false);
                         return;
                     }
                 }
-                else if (myLayerState == MyScene.MyLayerState.PCK)
+                else if (closestState == MyScene.MyLayerState.PCK)
                 {
-                    if (num8 < num)
+                    if (closestDistance < reach)
                     {
-                        MyPckData component2 = this.m_triggerGo.GetComponent<MyPckData>();
-                        this.m_do_PCK = component2.m_PCK_num;
+                        MyPckData pckData = this.m_triggerGo.GetComponent<MyPckData>();
+                        this.m_do_PCK = pckData.m_PCK_num;
                         this.m_triggerGo.SetActive(false);
                         return;
                     }
                 }
-                else if (myLayerState == MyScene.MyLayerState.JMP)
+                else if (closestState == MyScene.MyLayerState.JMP)
                 {
-                    if (num8 < num3 * num)
+                    if (closestDistance < jmpFactor * reach)
                     {
                         this.m_jumpHeightMult = 1.5f;
                         return;
                     }
                 }
-                else if (myLayerState == MyScene.MyLayerState.VIT)
+                else if (closestState == MyScene.MyLayerState.VIT)
                 {
-                    if (num8 < num4 * num)
+                    if (closestDistance < vitFactor * reach)
                     {
                         this.m_triggerGo.SetActive(false);
                         this.m_do_VIT = true;
                         return;
                     }
                 }
-                else if (myLayerState == MyScene.MyLayerState.SAR)
+                else if (closestState == MyScene.MyLayerState.SAR)
                 {
-                    if (num8 < num5 * num)
+                    if (closestDistance < sarFactor * reach)
                     {
                         this.m_triggerGo.SetActive(false);
                         this.m_do_SAR = true;
                         return;
                     }
                 }
-                else if (myLayerState == MyScene.MyLayerState.ANI)
+                else if (closestState == MyScene.MyLayerState.ANI)
                 {
-                    if (num8 < num6 * num)
+                    if (closestDistance < aniFactor * reach)
                     {
                         this.m_triggerGo.SetActive(false);
                         this.m_do_ANI = true;
                         return;
                     }
                 }
-                else if (myLayerState == MyScene.MyLayerState.PSH)
+                else if (closestState == MyScene.MyLayerState.PSH)
                 {
-                    if (num8 < num)
+                    if (closestDistance < reach)
                     {
                         if (!this.m_has_KEY)
                         {
@@ -878,27 +861,27 @@ public class MyPlayerController : MonoBehaviour
                         }
                     }
                 }
-                else if (myLayerState == MyScene.MyLayerState.SEM)
+                else if (closestState == MyScene.MyLayerState.SEM)
                 {
-                    if (num8 < num)
+                    if (closestDistance < reach)
                     {
                         this.m_do_SEM = true;
                         this.m_triggerGo.SetActive(false);
                         return;
                     }
                 }
-                else if (myLayerState == MyScene.MyLayerState.BUT)
+                else if (closestState == MyScene.MyLayerState.BUT)
                 {
-                    if (num8 < num)
+                    if (closestDistance < reach)
                     {
                         this.m_do_BUT = true;
                         this.m_triggerGo.SetActive(false);
                         return;
                     }
                 }
-                else if (myLayerState == MyScene.MyLayerState.TRS)
+                else if (closestState == MyScene.MyLayerState.TRS)
                 {
-                    if (num8 < num7 * num)
+                    if (closestDistance < trsFactor * reach)
                     {
                         this.m_do_TRS = true;
                         this.m_triggerGo.SetActive(false);

@@ -24,14 +24,12 @@ public class MyPlayerInput : MonoBehaviour
     {
         this.Reset(true);
         this.m_game_paused = true;
-        return;
     }
 
     private void OnUnPauseGame()
     {
         this.Reset(false);
         this.m_game_paused = false;
-        return;
     }
 
     private void PausePlayer()
@@ -39,14 +37,13 @@ public class MyPlayerInput : MonoBehaviour
         if (!this.m_game_paused)
         {
             this.m_game_paused = true;
-            UnityEngine.Object[] array = UnityEngine.Object.FindObjectsOfType(typeof(GameObject));
-            for (int i = 0; i < array.Length; i++)
+            UnityEngine.Object[] all = UnityEngine.Object.FindObjectsOfType(typeof(GameObject));
+            for (int i = 0; i < all.Length; i++)
             {
-                GameObject gameObject = (GameObject)array[i];
-                gameObject.BroadcastMessage("OnPauseGame", SendMessageOptions.DontRequireReceiver);
-                gameObject.BroadcastMessage("OnPausePlayer", SendMessageOptions.DontRequireReceiver);
+                GameObject go = (GameObject)all[i];
+                go.BroadcastMessage("OnPauseGame", SendMessageOptions.DontRequireReceiver);
+                go.BroadcastMessage("OnPausePlayer", SendMessageOptions.DontRequireReceiver);
             }
-            return;
         }
     }
 
@@ -57,13 +54,11 @@ public class MyPlayerInput : MonoBehaviour
         this.m_touched = false;
         this.m_game_paused = false;
         this.m_side = 0;
-        return;
     }
 
     private void Start()
     {
         this.Reset(true);
-        return;
     }
 
     public bool Touched()
@@ -72,21 +67,21 @@ public class MyPlayerInput : MonoBehaviour
         {
             if (Input.touchCount > 0 && Input.touches[0].phase == TouchPhase.Began)
             {
-                if (this.m_pause_x * (float)Screen.width > (float)Screen.width - Input.touches[0].position.x && this.m_pause_y * (float)Screen.height > (float)Screen.height - Input.touches[0].position.y)
+                if (this.m_pause_x * Screen.width > Screen.width - Input.touches[0].position.x && this.m_pause_y * Screen.height > Screen.height - Input.touches[0].position.y)
                 {
                     this.PausePlayer();
                     this.m_side = 0;
                 }
                 else
                 {
-                    this.m_side = (int)(2f * Input.touches[0].position.x / (float)Screen.width);
+                    this.m_side = (int)(2f * Input.touches[0].position.x / Screen.width);
                     this.m_touched = true;
                     return this.m_touched;
                 }
             }
             if (Input.GetMouseButtonDown(0))
             {
-                if (this.m_pause_x * (float)Screen.width > (float)Screen.width - Input.mousePosition.x && this.m_pause_y * (float)Screen.height > (float)Screen.height - Input.mousePosition.y)
+                if (this.m_pause_x * Screen.width > Screen.width - Input.mousePosition.x && this.m_pause_y * Screen.height > Screen.height - Input.mousePosition.y)
                 {
                     this.PausePlayer();
                     this.m_side = 0;
@@ -109,7 +104,7 @@ public class MyPlayerInput : MonoBehaviour
         {
             if (Input.touchCount > 0)
             {
-                if (this.m_pause_x * (float)Screen.width > (float)Screen.width - Input.touches[0].position.x && this.m_pause_y * (float)Screen.height > (float)Screen.height - Input.touches[0].position.y)
+                if (this.m_pause_x * Screen.width > Screen.width - Input.touches[0].position.x && this.m_pause_y * Screen.height > Screen.height - Input.touches[0].position.y)
                 {
                     this.PausePlayer();
                 }
@@ -121,7 +116,7 @@ public class MyPlayerInput : MonoBehaviour
             }
             if (Input.GetMouseButton(0))
             {
-                if (this.m_pause_x * (float)Screen.width > (float)Screen.width - Input.mousePosition.x && this.m_pause_y * (float)Screen.height > (float)Screen.height - Input.mousePosition.y)
+                if (this.m_pause_x * Screen.width > Screen.width - Input.mousePosition.x && this.m_pause_y * Screen.height > Screen.height - Input.mousePosition.y)
                 {
                     this.PausePlayer();
                 }
