@@ -80,11 +80,11 @@ public class MyHud : MonoBehaviour {
 
         int star_vit = (int)(m_lifes * m_num_vitamines[m_level] * 0.15f + 0.49);
         
-        float t = (float)((float)(m_num_packs[m_level] - GetNumPacks()) / (float)m_num_packs[m_level]);
+        float t = (float)(m_num_packs[m_level] - GetNumPacks()) / m_num_packs[m_level];
 
         int star_pack = (int)(t * m_num_vitamines[m_level] * 0.05f + 0.49);
 
-        return Mathf.Max(1, ((int)((float)(stars + restart + 0.99f) * (m_vitamines / m_inc_vitamines - star_vit - star_pack) / (float)m_num_vitamines[m_level]) - restart));
+        return Mathf.Max(1, ((int)((stars + restart + 0.99f) * (m_vitamines / m_inc_vitamines - star_vit - star_pack) / m_num_vitamines[m_level]) - restart));
     }
 
     int GetNumPacks()
@@ -338,10 +338,10 @@ public class MyHud : MonoBehaviour {
 	void Update () {
         m_vitamines = MyUtils.IncrementTowards(m_vitamines, m_target_vitamines, m_acc_vitamines);
         int vitamines = Mathf.Min(999, (int)(m_vitamines + 0.49f));
-        int hun = (int)(vitamines / 100);
+        int hun = vitamines / 100;
         int ten = vitamines - hun * 100;
         int one = ten % 10;
-        ten = (int)(ten / 10);
+        ten = ten / 10;
 
         if (m_vit_one)
         {

@@ -458,7 +458,7 @@ public class MyGameManager : MonoBehaviour
 			{
 				if (triggerE.activeSelf)
 				{
-					Vector2 distV2 = (Vector2)(triggerE.transform.position-p_go.transform.position);
+					Vector2 distV2 = triggerE.transform.position-p_go.transform.position;
 					MyStateData st_triggerE = triggerE.GetComponent<MyStateData>();
 					if ((st_triggerE.m_state == MyScene.MyLayerState.SPL && distV2.magnitude < 3f) ||
 					    (st_triggerE.m_state == MyScene.MyLayerState.SLJ && distV2.magnitude < 4f))
@@ -496,7 +496,7 @@ public class MyGameManager : MonoBehaviour
 								triggerE.SetActive(false);
 								foreach(GameObject anim in m_anims)
 								{
-									distV2 = (Vector2)(anim.transform.position - triggerE.transform.position);
+									distV2 = anim.transform.position - triggerE.transform.position;
 									if(distV2.magnitude < maxDistance)
 									{
 										m_ha_gos.Enqueue(anim);
