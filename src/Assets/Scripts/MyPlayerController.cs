@@ -975,7 +975,7 @@ public class MyPlayerController : MonoBehaviour
                         }
                     }
                 }
-                this.m_amountToMove.y = this.m_amountToMove.y + this.m_playerPhysics.GetAamountToMoveUp();
+                this.m_amountToMove.y = this.m_amountToMove.y + this.m_playerPhysics.GetAmountToMoveUp();
                 if (this.m_is_FLY)
                 {
                     this.m_targetSpeed = 0f;

@@ -25,7 +25,7 @@ public class MyPlayerPhysics : MonoBehaviour {
 
     private float m_amountToMoveUp;
 
-    public float GetAamountToMoveUp() {
+    public float GetAmountToMoveUp() {
         return m_amountToMoveUp;
     }
 
