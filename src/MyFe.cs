@@ -265,7 +265,7 @@ public class MyFe : MonoBehaviour
     }
   }
   
-  public IEnumerator AnimateStarts()
+  public IEnumerator AnimateStars()
   {
     // scan for win screen elements
     if (m_fes != null)
@@ -513,7 +513,7 @@ public class MyFe : MonoBehaviour
   {
     if (m_screen == MyScene.MyLayerState.WIN)
     {
-      StartCoroutine("AnimateStarts");
+      StartCoroutine("AnimateStars");
     }
   }
         
