@@ -217,7 +217,7 @@ public class MyPlayerController : MonoBehaviour
         this.m_is_SRF = false;
         this.m_is_HEL = false;
         this.m_is_STP = false;
-        base.transform.parent = null;
+        transform.parent = null;
         this.m_will_DIE = true;
     }
 
@@ -347,7 +347,7 @@ public class MyPlayerController : MonoBehaviour
         if (!this.m_will_DIE && this.m_triggerGo_STP != null)
         {
             this.m_is_STP = true;
-            base.transform.parent = this.m_triggerGo_STP.transform;
+            transform.parent = this.m_triggerGo_STP.transform;
         }
     }
 
@@ -382,7 +382,7 @@ public class MyPlayerController : MonoBehaviour
         this.m_is_DRP = false;
         this.m_is_END = false;
         this.m_is_STP = false;
-        base.transform.parent = null;
+        transform.parent = null;
         this.m_ignore_STP = false;
         if (start)
         {
@@ -570,7 +570,7 @@ public class MyPlayerController : MonoBehaviour
                     MyStateData stateData = trigger.GetComponent<MyStateData>();
                     if (stateData.m_state == MyScene.MyLayerState.LFT || stateData.m_state == MyScene.MyLayerState.RGH || stateData.m_state == MyScene.MyLayerState.STP || (stateData.m_state == MyScene.MyLayerState.RSP && !this.m_goingLeft) || (stateData.m_state == MyScene.MyLayerState.LSP && this.m_goingLeft) || stateData.m_state == MyScene.MyLayerState.BYC || stateData.m_state == MyScene.MyLayerState.SKT || stateData.m_state == MyScene.MyLayerState.SRF || stateData.m_state == MyScene.MyLayerState.HEL || stateData.m_state == MyScene.MyLayerState.GUN || stateData.m_state == MyScene.MyLayerState.HAM || stateData.m_state == MyScene.MyLayerState.DRP || stateData.m_state == MyScene.MyLayerState.POW || stateData.m_state == MyScene.MyLayerState.KEY || stateData.m_state == MyScene.MyLayerState.PCK || stateData.m_state == MyScene.MyLayerState.JMP || stateData.m_state == MyScene.MyLayerState.VIT || stateData.m_state == MyScene.MyLayerState.ANI || stateData.m_state == MyScene.MyLayerState.PSH || stateData.m_state == MyScene.MyLayerState.FIR || stateData.m_state == MyScene.MyLayerState.FLY || stateData.m_state == MyScene.MyLayerState.RES || stateData.m_state == MyScene.MyLayerState.END || stateData.m_state == MyScene.MyLayerState.SEM || stateData.m_state == MyScene.MyLayerState.BUT || stateData.m_state == MyScene.MyLayerState.TRS || stateData.m_state == MyScene.MyLayerState.SAR || stateData.m_state == MyScene.MyLayerState.TEL || stateData.m_state == MyScene.MyLayerState.HIT)
                     {
-                        Vector2 toTrigger = trigger.transform.position - base.transform.position;
+                        Vector2 toTrigger = trigger.transform.position - transform.position;
                         if (toTrigger.x * this.m_targetSpeed > 0f || this.IsSpecialStop())
                         {
                             if (toTrigger.magnitude < closestDistance)
@@ -615,13 +615,13 @@ public class MyPlayerController : MonoBehaviour
                 {
                     if (!this.m_ignore_STP)
                     {
-                        if ((closestState == MyScene.MyLayerState.RSP && base.transform.position.x < this.m_triggerGo.transform.position.x) || (closestState == MyScene.MyLayerState.LSP && base.transform.position.x > this.m_triggerGo.transform.position.x))
+                        if ((closestState == MyScene.MyLayerState.RSP && transform.position.x < this.m_triggerGo.transform.position.x) || (closestState == MyScene.MyLayerState.LSP && transform.position.x > this.m_triggerGo.transform.position.x))
                         {
-                            if (base.transform.position.y > -229.2125f)
+                            if (transform.position.y > -229.2125f)
                             {
-                                if (base.transform.position.y < -219.2125f)
+                                if (transform.position.y < -219.2125f)
                                 {
-                                    if ((base.transform.position.x > 1557.15f && base.transform.position.x < 1568.15f) || (base.transform.position.x > 1586.475f && base.transform.position.x < 1597.475f))
+                                    if ((transform.position.x > 1557.15f && transform.position.x < 1568.15f) || (transform.position.x > 1586.475f && transform.position.x < 1597.475f))
                                     {
                                         this.m_currentSpeed = this.m_targetSpeed;
                                     }
@@ -631,13 +631,13 @@ public class MyPlayerController : MonoBehaviour
                     }
                     if (closestDistance < reach)
                     {
-                        if (Mathf.Abs(base.transform.position.x - this.m_triggerGo.transform.position.x) > 0.5f)
+                        if (Mathf.Abs(transform.position.x - this.m_triggerGo.transform.position.x) > 0.5f)
                         {
-                            if (Mathf.Abs(base.transform.position.y - this.m_triggerGo.transform.position.y) < 0.8f && !this.m_ignore_STP)
+                            if (Mathf.Abs(transform.position.y - this.m_triggerGo.transform.position.y) < 0.8f && !this.m_ignore_STP)
                             {
                                 this.m_ignore_STP = true;
                                 this.m_triggerGo_STP = this.m_triggerGo;
-                                base.Invoke("Start_STP", 0.3f);
+                                Invoke("Start_STP", 0.3f);
                             }
                         }
                         this.m_currentSpeed = 0f;
@@ -652,7 +652,7 @@ public class MyPlayerController : MonoBehaviour
                         this.m_is_END = true;
                         this.m_targetSpeed = 0f;
                         this.m_currentSpeed = 0f;
-                        base.Invoke("EndGame", 1f);
+                        Invoke("EndGame", 1f);
                         return;
                     }
                 }
@@ -720,7 +720,7 @@ public class MyPlayerController : MonoBehaviour
                     if (closestDistance < reach)
                     {
                         this.m_is_FLY = true;
-                        this.m_currentSpeed = (this.m_triggerGo.transform.position.x - base.transform.position.x - 0.98f) / p_dt;
+                        this.m_currentSpeed = (this.m_triggerGo.transform.position.x - transform.position.x - 0.98f) / p_dt;
                         return;
                     }
                 }
@@ -756,7 +756,7 @@ public class MyPlayerController : MonoBehaviour
                                 this.m_audioSampleNum = 1;
                             }
                             this.m_is_POW = true;
-                            base.Invoke("Do_POW", 0.8f);
+                            Invoke("Do_POW", 0.8f);
                         }
                         this.m_targetSpeed = 0f;
                         this.m_currentSpeed = 0f;
@@ -770,7 +770,7 @@ public class MyPlayerController : MonoBehaviour
                         if (!this.m_is_HIT)
                         {
                             this.m_is_HIT = true;
-                            base.Invoke("Do_HIT", 0.6f);
+                            Invoke("Do_HIT", 0.6f);
                         }
                         this.m_targetSpeed = 0f;
                         this.m_currentSpeed = 0f;
@@ -849,7 +849,7 @@ public class MyPlayerController : MonoBehaviour
                             if (!this.m_is_PSH)
                             {
                                 this.m_is_PSH = true;
-                                base.Invoke("Do_PSH", 0.5f);
+                                Invoke("Do_PSH", 0.5f);
                                 return;
                             }
                         }
@@ -894,8 +894,8 @@ public class MyPlayerController : MonoBehaviour
 
     private void Start()
     {
-        this.m_playerInput = base.GetComponent<MyPlayerInput>();
-        this.m_playerPhysics = base.GetComponent<MyPlayerPhysics>();
+        this.m_playerInput = GetComponent<MyPlayerInput>();
+        this.m_playerPhysics = GetComponent<MyPlayerPhysics>();
     }
 
     private void Update()
@@ -933,8 +933,8 @@ public class MyPlayerController : MonoBehaviour
                         if (this.m_is_STP)
                         {
                             this.m_is_STP = false;
-                            base.transform.parent = null;
-                            base.Invoke("Stop_STP", 1f);
+                            transform.parent = null;
+                            Invoke("Stop_STP", 1f);
                         }
                         if (!this.m_is_FIR)
                         {
@@ -971,7 +971,7 @@ public class MyPlayerController : MonoBehaviour
                         else
                         {
                             this.m_is_FIR_do = true;
-                            base.Invoke("Fire", 0.6f);
+                            Invoke("Fire", 0.6f);
                         }
                     }
                 }
