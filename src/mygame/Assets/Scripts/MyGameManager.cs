@@ -47,7 +47,6 @@ public class MyGameManager : MonoBehaviour
 	private float m_DRP_eps = 3f;
 	private float m_TRS_eps = 7f;
 	
-	private GameObject m_ha_go;
 	private Queue<GameObject> m_ha_gos = new Queue<GameObject>();
 
 	void OnSetLevel(int p_level)
@@ -435,16 +434,16 @@ public class MyGameManager : MonoBehaviour
 
 	public void StartHiddenAnim()
 	{
-		m_ha_go = m_ha_gos.Dequeue();
-		MyPushAnim pushAn = m_ha_go.GetComponent<MyPushAnim>();
+		GameObject ha_go = m_ha_gos.Dequeue();
+		MyPushAnim pushAn = ha_go.GetComponent<MyPushAnim>();
 		pushAn.enabled = true;
-		MeshRenderer meshRend = m_ha_go.GetComponentInChildren<MeshRenderer>();
+		MeshRenderer meshRend = ha_go.GetComponentInChildren<MeshRenderer>();
 		if (meshRend != null)
 		{
 			meshRend.enabled = true;
 		} else
 		{
-			Debug.LogWarning("No MeshRenderer for "+m_ha_go.name);
+			Debug.LogWarning("No MeshRenderer for "+ha_go.name);
 		}
 	}
 
